@@ -1,0 +1,7 @@
+namespace Alsaren.IUS.Common
+{
+    public class CommonParameters
+    {
+        public static string DataFolder { get; set; }
+    }
+}
