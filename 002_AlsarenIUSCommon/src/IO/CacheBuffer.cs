@@ -35,8 +35,9 @@ namespace Alsaren.IUS.Common.IO
             _data = data;
 
             _stream = stream;
-            // The block's offset is taken before writing, so GetBytes can seek back to it later.
-            _start = _stream.Position;
+            // Blocks are appended at the end of the pool, whatever a read left the position at;
+            // the offset is taken before writing, so GetBytes can seek back to it later.
+            _start = _stream.Seek(0, SeekOrigin.End);
 
             _size = data.Length;
 

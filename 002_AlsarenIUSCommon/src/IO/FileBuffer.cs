@@ -101,9 +101,10 @@ namespace Alsaren.IUS.Common.IO {
         /// </summary>
         /// <param name="disposing">是否要釋放管理資源</param>
         protected void Dispose(bool disposing) {
-            // Repeated calls close the stream only once.
+            // Repeated calls close the stream only once. The finalizer also runs for a buffer whose
+            // constructor threw before the stream was opened, so there may be none to close.
             if (!_disposed) {
-                _stream.Dispose();
+                _stream?.Dispose();
             }
 
             _disposed = true;

@@ -34,8 +34,8 @@ namespace Alsaren.vCloud.Report.JsonConverters
 
             switch(typeName)
             {
-                case ElementType.Paragraph:
-                    var pTemp = new Paragraph();
+                case nameof(ElementType.Paragraph):
+                    var pTemp = new Paragraph(null);
                     InitializeElement(pTemp, jsonObject);
 
                     float lineSpace;
@@ -66,8 +66,8 @@ namespace Alsaren.vCloud.Report.JsonConverters
                         }
                     }
                     return pTemp;
-                case ElementType.RTTable:
-                    var rttTemp = new RTTable();
+                case nameof(ElementType.RTTable):
+                    var rttTemp = new RTTable(null);
 
                     InitializeElement(rttTemp, jsonObject);
                     //設定column及row
@@ -105,9 +105,9 @@ namespace Alsaren.vCloud.Report.JsonConverters
                     rttTemp.Cells = cellsDict;
 
                     return rttTemp;
-                case ElementType.ImageList:
+                case nameof(ElementType.ImageList):
                     return JsonConvert.DeserializeObject<Models.InputImageList>(jsonObject.ToString(), settings);
-                case ElementType.AtlasElement:
+                case nameof(ElementType.AtlasElement):
                     return JsonConvert.DeserializeObject<Models.AtlasElement>(jsonObject.ToString(), settings);
                 default:
                     // An unknown block type returns null, and the caller then has a null entry in
@@ -146,7 +146,7 @@ namespace Alsaren.vCloud.Report.JsonConverters
 
             switch (typeName)
             {
-                case ElementType.Space:
+                case nameof(ElementType.Space):
                     // Space is read without the shared settings, so its tag and enum fields get no
                     // converters from this method.
                     var spaceTemp = JsonConvert.DeserializeObject<Space>(jsonString);
@@ -157,41 +157,41 @@ namespace Alsaren.vCloud.Report.JsonConverters
                         spaceTemp.SpaceWidth = spaceTemp.SpaceUnitCount * 9;
                     }
                     return spaceTemp;
-                case ElementType.Line:
+                case nameof(ElementType.Line):
                     return JsonConvert.DeserializeObject<Line>(jsonString, settings);
-                case ElementType.StaticImage:
+                case nameof(ElementType.StaticImage):
                     return JsonConvert.DeserializeObject<StaticImage>(jsonString, settings);
-                case ElementType.InputImage:
+                case nameof(ElementType.InputImage):
                     return JsonConvert.DeserializeObject<InputImage>(jsonString, settings);
-                case ElementType.StaticText:
+                case nameof(ElementType.StaticText):
                     return JsonConvert.DeserializeObject<StaticText>(jsonString, settings);
-                case ElementType.InputText:
+                case nameof(ElementType.InputText):
                     var inputTextTemp = JsonConvert.DeserializeObject<InputText>(jsonString, settings);
 
                     SetLineWidth(inputTextTemp);
 
                     return inputTextTemp;
-                case ElementType.SingleSelected:
+                case nameof(ElementType.SingleSelected):
                     var singleTemp = JsonConvert.DeserializeObject<SingleSelected>(jsonString, settings);
 
                     SetLineWidth(singleTemp);
 
                     return singleTemp;
-                case ElementType.MultiSelected:
+                case nameof(ElementType.MultiSelected):
                     var multiTemp = JsonConvert.DeserializeObject<MultiSelected>(jsonString, settings);
 
                     SetLineWidth(multiTemp);
 
                     return multiTemp;
-                case ElementType.MultiSelectedVertical:
+                case nameof(ElementType.MultiSelectedVertical):
                     var multiVTemp = JsonConvert.DeserializeObject<MultiSelectedVertical>(jsonString, settings);
 
                     SetLineWidth(multiVTemp);
 
                     return multiVTemp;
-                case ElementType.DateTime:
+                case nameof(ElementType.DateTime):
                     return JsonConvert.DeserializeObject<DateTimeElement>(jsonString, settings);
-                case ElementType.PageNumber:
+                case nameof(ElementType.PageNumber):
                     return JsonConvert.DeserializeObject<PageNumberElement>(jsonString, settings);
                 default:
                     return null;
@@ -379,7 +379,7 @@ namespace Alsaren.vCloud.Report.JsonConverters
         {
             var jsonValue = JToken.ReadFrom(reader);
             var jsonString = jsonValue.ToString();
-            var valueType = ValueType.None;
+            ValueType valueType;
             // When ValueType is missing or does not parse, or names a type with no case here, the
             // value is read as null.
             if (Enum.TryParse(jsonValue["ValueType"].ToString(), out valueType))

@@ -588,7 +588,7 @@ namespace Alsaren.vCloud.Report.Models
             return null;
         }
 
-        public void RaiseCurrentElementChanged(IElement element)
+        public void RaiseCurrentElementChanged(IElement element = null)
         {
             CurrentElementChanged?.Invoke(this, element);
         }
