@@ -27,7 +27,7 @@ namespace Alsaren.vCloud.Report.Interfaces
         public static readonly RTColor Blue = new RTColor(255, 0, 0, 255);
         public static readonly RTColor BlueViolet = new RTColor(255, 138, 43, 226);
         public static readonly RTColor Brown = new RTColor(255, 165, 42, 42);
-        public static readonly RTColor BurlyWood = new RTColor(244, 222, 184, 135);
+        public static readonly RTColor BurlyWood = new RTColor(255, 222, 184, 135);
         public static readonly RTColor CadetBlue = new RTColor(255, 95, 158, 160);
         public static readonly RTColor Chartreuse = new RTColor(255, 127, 255, 0);
         public static readonly RTColor Chocolate = new RTColor(255, 210, 105, 30);
@@ -44,14 +44,14 @@ namespace Alsaren.vCloud.Report.Interfaces
         public static readonly RTColor DarkKhaki = new RTColor(255, 189, 183, 107);
         public static readonly RTColor DarkMagenta = new RTColor(255, 139, 0, 139);
         public static readonly RTColor DarkOliveGreen = new RTColor(255, 85, 107, 47);
-        public static readonly RTColor DarkOrange = new RTColor(255, 255, 149, 0);
+        public static readonly RTColor DarkOrange = new RTColor(255, 255, 140, 0);
         public static readonly RTColor DarkOrchid = new RTColor(255, 153, 50, 204);
         public static readonly RTColor DarkRed = new RTColor(255, 139, 0, 0);
         public static readonly RTColor DarkSalmon = new RTColor(255, 233, 150, 122);
         public static readonly RTColor DarkSeaGreen = new RTColor(255, 143, 188, 143);
         public static readonly RTColor DarkSlateBlue = new RTColor(255, 72, 61, 139);
         public static readonly RTColor DarkSlateGray = new RTColor(255, 47, 79, 79);
-        public static readonly RTColor DarkTurquoise = new RTColor(255, 0, 206, 206);
+        public static readonly RTColor DarkTurquoise = new RTColor(255, 0, 206, 209);
         public static readonly RTColor DarkViolet = new RTColor(255, 148, 0, 211);
         public static readonly RTColor DeepPink = new RTColor(255, 255, 20, 147);
         public static readonly RTColor DeepSkyBlue = new RTColor(255, 0, 191, 255);
@@ -158,7 +158,7 @@ namespace Alsaren.vCloud.Report.Interfaces
         public static readonly RTColor Wheat = new RTColor(255, 245, 222, 179);
         public static readonly RTColor White = new RTColor(255, 255, 255, 255);
         public static readonly RTColor WhiteSmoke = new RTColor(255, 245, 245, 245);
-        public static readonly RTColor Yellow = new RTColor(255, 255, 255, 208);
+        public static readonly RTColor Yellow = new RTColor(255, 255, 255, 0);
         public static readonly RTColor YellowGreen = new RTColor(255, 154, 205, 50);
 
         /// <summary>

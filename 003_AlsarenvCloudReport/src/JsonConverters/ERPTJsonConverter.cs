@@ -177,6 +177,12 @@ namespace Alsaren.vCloud.Report.JsonConverters
                     SetLineWidth(singleTemp);
 
                     return singleTemp;
+                case nameof(ElementType.SingleSelectedVertical):
+                    var singleVTemp = JsonConvert.DeserializeObject<SingleSelectedVertical>(jsonString, settings);
+
+                    SetLineWidth(singleVTemp);
+
+                    return singleVTemp;
                 case nameof(ElementType.MultiSelected):
                     var multiTemp = JsonConvert.DeserializeObject<MultiSelected>(jsonString, settings);
 

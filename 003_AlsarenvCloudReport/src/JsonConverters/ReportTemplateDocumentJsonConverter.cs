@@ -36,7 +36,7 @@ namespace Alsaren.vCloud.Report.JsonConverters
             document.Id = jo["Id"].ToString();
 
             // A missing or unparsable flag keeps the document's default instead of failing.
-            if (Boolean.TryParse(jo["IsCustom"].ToString(), out bool isCustom))
+            if (Boolean.TryParse(jo["IsCustom"]?.ToString(), out bool isCustom))
             {
                 document.IsCustom = isCustom;
             }

@@ -28,7 +28,12 @@ namespace Alsaren.vCloud.Report.Models
         [DataMember]
         public int Index { get; set; }
 
+        /// <summary>
+        /// Left out of JSON, which would otherwise walk back up the tree for ever; the readers set
+        /// it again when they rebuild the tree.
+        /// </summary>
         [DataMember]
+        [JsonIgnore]
         public IReportElement Parent { get; set; }
 
         [DataMember]

@@ -17,7 +17,7 @@ namespace Alsaren.vCloud.Report.Models
         public FloatElementValue(float? value)
             : base(value)
         {
-            this.ValueType = ValueType.Integer;
+            this.ValueType = ValueType.Float;
         }
 
         public override IElementValue Clone()

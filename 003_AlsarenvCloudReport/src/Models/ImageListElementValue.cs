@@ -36,9 +36,8 @@ namespace Alsaren.vCloud.Report.Models
             // Returns a snapshot copy, so callers cannot change the list behind the change
             // notifications.
             get { return _listElementValues.ToList(); }
-            // The replacement list is built with no callback, so after deserialization or
-            // assignment ListValueChanged is no longer raised for later edits.
-            set { _listElementValues = new NotificationList<T>(value, null); }
+            // The replacement list keeps the callback, so later edits still raise ListValueChanged.
+            set { _listElementValues = new NotificationList<T>(value, CollectionChangedCallback); }
         }
 
         [DataMember]

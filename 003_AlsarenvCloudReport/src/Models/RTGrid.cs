@@ -1034,11 +1034,12 @@ namespace Alsaren.vCloud.Report.Models
         // 拆分行或者列
         public void SplitCell(CellPostion position, int rowCount, int columnCount)
         {
-            // Rows are split before columns. The column split then uses the original position,
-            // whose key may have changed after a row split.
+            // Rows are split before columns. A row split may re-key the cell, so the column split
+            // looks up the position of the cell that now starts there.
             if (rowCount > 0)
             {
                 SplitRow(position, rowCount);
+                position = GetCellPosition(GetCell(position.Row, position.Column));
             }
             if (columnCount > 0)
             {
@@ -1509,9 +1510,9 @@ namespace Alsaren.vCloud.Report.Models
                         cells.Add(cell.Key.Clone(), value);
                     }
                 }
-                // The dictionary of the given grid is taken over directly, and its cells are
-                // reparented to this grid below.
-                Cells = came.Cells;
+                // The cloned cells are taken over and reparented to this grid below, so the two
+                // grids share no cells.
+                Cells = cells;
                 foreach (var cell in Cells)
                 {
                     cell.Value.Parent = this;
