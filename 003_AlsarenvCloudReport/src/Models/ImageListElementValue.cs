@@ -209,6 +209,10 @@ namespace Alsaren.vCloud.Report.Models
             IsTitie = isTitile;
         }
 
+        /// <summary>
+        /// The constructor Json.NET reads with; the title flag comes from its property.
+        /// </summary>
+        [JsonConstructor]
         public CommentTextElementValue(string value, bool isTitile, bool isBold, bool isItalic, bool isUnderline, bool isNoWrap) : base(value)
         {
             ValueType = ValueType.CommentString;
