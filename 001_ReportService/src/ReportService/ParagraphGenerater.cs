@@ -46,7 +46,7 @@ namespace ReportService
                 case HorizontalLayout.Center:
                     wordParagraph.ParagraphFormat.HorizontalAlignment = HorizontalAlignment.Center;
                     break;
-                case HorizontalLayout.Full:
+                case HorizontalLayout.Stretch:
                     wordParagraph.ParagraphFormat.HorizontalAlignment = HorizontalAlignment.Left;
                     break;
                 default:
@@ -189,7 +189,7 @@ namespace ReportService
             else if (element is SingleSelected singleSelected)
             {
                 if (!inputGroupFieldList.Contains(tempGroupField.ToLower())) inputGroupFieldList.Add(tempGroupField.ToLower());
-                if (singleSelected.DisplayStyle == SelectorDisplayStyle.TextDisplay)
+                if (singleSelected.DisplayStyle == SelectorDisplayStyle.OnlyShowSelectedItem)
                 {
                     string text = QueryInputTextRange(reportInfo, singleSelected);
                     if (!string.IsNullOrWhiteSpace(text))
@@ -222,7 +222,7 @@ namespace ReportService
             else if (element is MultiSelected multiSelected)
             {
                 if (!inputGroupFieldList.Contains(tempGroupField.ToLower())) inputGroupFieldList.Add(tempGroupField.ToLower());
-                if (multiSelected.DisplayStyle == SelectorDisplayStyle.TextDisplay)
+                if (multiSelected.DisplayStyle == SelectorDisplayStyle.OnlyShowSelectedItem)
                 {
                     string text = QueryInputTextRange(reportInfo, multiSelected);
                     if (!string.IsNullOrWhiteSpace(text))
@@ -331,7 +331,7 @@ namespace ReportService
             //SingleSelected
             else if (element is SingleSelected singleSelected)
             {
-                if (singleSelected.DisplayStyle == SelectorDisplayStyle.TextDisplay)
+                if (singleSelected.DisplayStyle == SelectorDisplayStyle.OnlyShowSelectedItem)
                 {
                     AddInputTextRange(wordparagraph, reportInfo, singleSelected, textBody);
                 }
@@ -345,7 +345,7 @@ namespace ReportService
                         selecteItems.Add(selecteTextElements.Value);
                     }
 
-                    if (singleSelected.DisplayStyle == SelectorDisplayStyle.CheckBox)
+                    if (singleSelected.DisplayStyle == SelectorDisplayStyle.ShowAllItems)
                     {
                         AddCheckBox(wordparagraph, singleSelected, singleSelected.Items, selecteItems);
                     }
@@ -354,7 +354,7 @@ namespace ReportService
             //MultiSelected
             else if (element is MultiSelected multiSelected)
             {
-                if (multiSelected.DisplayStyle == SelectorDisplayStyle.TextDisplay)
+                if (multiSelected.DisplayStyle == SelectorDisplayStyle.OnlyShowSelectedItem)
                 {
                     AddInputTextRange(wordparagraph, reportInfo, multiSelected, textBody);
                 }
@@ -368,7 +368,7 @@ namespace ReportService
                         selecteItems.AddRange(selecteStringElements.Value.Select(v => v.Value));
                     }
 
-                    if (multiSelected.DisplayStyle == SelectorDisplayStyle.CheckBox)
+                    if (multiSelected.DisplayStyle == SelectorDisplayStyle.ShowAllItems)
                     {
                         AddCheckBox(wordparagraph, multiSelected, multiSelected.Items, selecteItems);
                     }
@@ -478,7 +478,7 @@ namespace ReportService
             {
                 IWField partialPageNumberField = wordparagraph.AppendField("PG", FieldType.FieldPage);
                 SetCharacterFormat(partialPageNumberField, (PageNumberElement)pageNumberElement);
-                if (pageNumberElement.PageNumberStyle == PageNumberStyle.PageTotal)
+                if (pageNumberElement.PageNumberStyle == Alsaren.vCloud.Report.Interfaces.PageNumberStyle.NumberAndTotalNumber)
                 {
                     IWTextRange symbolText = wordparagraph.AppendText("/");
                     SetCharacterFormat(symbolText, (PageNumberElement)pageNumberElement);
@@ -546,21 +546,21 @@ namespace ReportService
                             if (uri.IsFile)
                             {
                                 byte[] bytes = File.ReadAllBytes(imgUrl);
-                                var bufferImageValue = new BufferImageValue(bytes);
-                                imageElementValues.Add(bufferImageValue);
+                                var fileBytesValue = new BufferImageValue(bytes);
+                                imageElementValues.Add(fileBytesValue);
                             }
                             else
                             {
                                 using (var httpClient = new HttpClient())
                                 {
                                     byte[] bytes = httpClient.GetByteArrayAsync(imgUrl).Result;
-                                    var bufferImageValue = new BufferImageValue(bytes);
-                                    imageElementValues.Add(bufferImageValue);
+                                    var downloadedValue = new BufferImageValue(bytes);
+                                    imageElementValues.Add(downloadedValue);
                                 }
                             }
                         }
                     }
-                    TableGenerater.AddImageListValues(wTable, imageElementValues.ToArray(), imageWidth, imageHeight, inputImage.TransparentBackground, correctPosition: false, inputImage.Tag);
+                    TableGenerater.AddImageListValues(wTable, imageElementValues.ToArray(), imageWidth, imageHeight, inputImage.TransparentBackground, showImageIndex: false, inputImage.Tag);
                 }
             }
         }
@@ -786,7 +786,7 @@ namespace ReportService
         }
 
 
-        private static void SetLineDashStyle(Line line1, Shape lineShape)
+        private static void SetLineDashStyle(Line line1, Syncfusion.DocIO.DLS.Shape lineShape)
         {
             switch (line1.BorderStyle)
             {

@@ -142,7 +142,7 @@ namespace ReportService
                     // number element; a page number in the header alone does not trigger this.
                     section.PageSetup.RestartPageNumbering = true;
                     section.PageSetup.PageStartingNumber = 1;
-                    section.PageSetup.PageNumberStyle = PageNumberStyle.Arabic;
+                    section.PageSetup.PageNumberStyle = Syncfusion.DocIO.DLS.PageNumberStyle.Arabic;
                 }
 
                 // Applies the distances that may have been zeroed above to every section.
@@ -275,7 +275,7 @@ namespace ReportService
                 {
                     section.PageSetup.RestartPageNumbering = true;
                     section.PageSetup.PageStartingNumber = 1;
-                    section.PageSetup.PageNumberStyle = PageNumberStyle.Arabic;
+                    section.PageSetup.PageNumberStyle = Syncfusion.DocIO.DLS.PageNumberStyle.Arabic;
                 }
 
                 foreach (WSection wordDocumentSection in wordDocument.Sections)

@@ -240,7 +240,7 @@ namespace ReportService
                         double orginHeight = 0;
                         foreach (var row in ((RTGrid)table).RowDefinitions)
                         {
-                            if (row.Type == WidthTypeEnum.Auto)
+                            if (row.Type == WidthTypeEnum.MinValue)
                             {
                                 // Auto rows count at least their MinHeight, so the saving is
                                 // measured against the height the row actually takes. The same
@@ -326,7 +326,7 @@ namespace ReportService
                             double newHeight = 0;
                             foreach (var c in ((RTGrid)table).RowDefinitions)
                             {
-                                if (c.Type == WidthTypeEnum.Auto)
+                                if (c.Type == WidthTypeEnum.MinValue)
                                 {
                                     newHeight += c.Height  > c.MinHeight ? c.Height : c.MinHeight;
                                 }
@@ -1017,7 +1017,7 @@ namespace ReportService
                     {
                         if (rowSpanTable.Count - 1 < cellIndex)
                         {
-                            var rowDefinition = new RTRowDefinition() { Type = WidthTypeEnum.Auto, Height = minRowHeight, MinHeight = minRowHeight };
+                            var rowDefinition = new RTRowDefinition() { Type = WidthTypeEnum.MinValue, Height = minRowHeight, MinHeight = minRowHeight };
                             cells.Add(rowDefinition);
                         }
                         else
@@ -1042,7 +1042,7 @@ namespace ReportService
                 var otherMergeCellDictionaryRowIndexs = otherMergeCellDictionary.Select(c => c.Key.Row).Distinct().ToList();
                 foreach (var item in otherMergeCellDictionaryRowIndexs)
                 {
-                    var maxCell = new RTRowDefinition() { Type = WidthTypeEnum.Auto, Height = minRowHeight, MinHeight = minRowHeight };
+                    var maxCell = new RTRowDefinition() { Type = WidthTypeEnum.MinValue, Height = minRowHeight, MinHeight = minRowHeight };
                     var tempOtherMergeCellDictionary =
                         otherMergeCellDictionary.Where(c => c.Key.Row == item);
 
@@ -1574,7 +1574,7 @@ namespace ReportService
                 {
                     int multiple = 3;
                     // width and height are cast to int before multiplying, so 100.7 × 3 gives 300.
-                    using (var resizedBitmap= bitmap.Resize(new SKImageInfo((int)width*multiple, (int)height*multiple), SKFilterQuality.High))
+                    using (var resizedBitmap= bitmap.Resize(new SKImageInfo((int)width*multiple, (int)height*multiple), new SKSamplingOptions(SKCubicResampler.Mitchell)))
                     {
                         using (SKSurface surface = SKSurface.Create(new SKImageInfo(resizedBitmap.Width, resizedBitmap.Height)))
                         {
@@ -1605,13 +1605,12 @@ namespace ReportService
                             // The font scales with the output size. For a 100-high cell the bitmap
                             // is 300 high, giving 3 × 0.6 × 14 = 25.2, rounded to 25.
                             var fontSize = Math.Round(originText*14);
+                            var font = new SKFont(SKTypeface.FromFamilyName("Arial"), (float) fontSize);
                             var paint = new SKPaint
                             {
-                                Typeface = SKTypeface.FromFamilyName("Arial"),
-                                TextSize = (float) fontSize,
                                 Color = SKColors.SkyBlue
                             };
-                            canvas.DrawText(index.ToString(), 0, (float) fontSize, paint);
+                            canvas.DrawText(index.ToString(), 0, (float) fontSize, SKTextAlign.Left, font, paint);
                             using (SKImage image = surface.Snapshot())
                             {
                                 using (MemoryStream memStream = new MemoryStream())
@@ -1925,7 +1924,7 @@ namespace ReportService
             var invertColor = table.GetReportTemplateDocument().InvertColor;
             for (int i = cellPostion.Row; i < cellPostion.RowSpan + cellPostion.Row; i++)
             {
-                wordTable.Rows[i].HeightType = cell.HeightType == WidthTypeEnum.Exactly
+                wordTable.Rows[i].HeightType = cell.HeightType == WidthTypeEnum.FixedValue
                     ? TableRowHeightType.Exactly
                     : TableRowHeightType.AtLeast;
                 for (int j = cellPostion.Column; j < cellPostion.Column + cellPostion.ColumnSpan; j++)
@@ -1969,7 +1968,7 @@ namespace ReportService
         {
             switch (cell.VerticalAlignment)
             {
-                case VerticalLayout.Middle:
+                case VerticalLayout.Center:
                     wordTableCell.CellFormat.VerticalAlignment = VerticalAlignment.Middle;
                     break;
                 case VerticalLayout.Top:

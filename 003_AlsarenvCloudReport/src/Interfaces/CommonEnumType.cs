@@ -76,6 +76,11 @@ namespace Alsaren.vCloud.Report.Interfaces
         [EnumMember]
         OnlyShowSelectedItem,
         [EnumMember]
-        ShowAllItems
+        ShowAllItems,
+        /// <summary>
+        /// All items as check boxes, one under another.
+        /// </summary>
+        [EnumMember]
+        CheckBoxV
     }
 }

@@ -35,6 +35,12 @@ namespace Alsaren.vCloud.Report.Interfaces
         public ElementTagType ElementTagType { get; private set; }
 
         /// <summary>
+        /// For a tag whose value is a JSON object, the name of the entry this tag shows.
+        /// </summary>
+        [DataMember]
+        public string ParentName { get; set; }
+
+        /// <summary>
         /// The default displayName is an empty string, but instances created by
         /// DataContractSerializer skip this constructor, so DisplayName on those starts as null.
         /// </summary>

@@ -42,6 +42,7 @@ namespace Alsaren.vCloud.Report.JsonConverters
                 Converters = new List<JsonConverter> {new StringEnumConverter(), new RTColorJsonConverter()}
             };
             cell.Borders = JsonConvert.DeserializeObject<Borders>(jToken["Borders"].ToString(), borderSettings);
+            cell.GroupField = jToken["GroupField"]?.ToObject<string>();
             var blocksSetting = new JsonSerializerSettings
             {
                 ReferenceLoopHandling = ReferenceLoopHandling.Ignore,

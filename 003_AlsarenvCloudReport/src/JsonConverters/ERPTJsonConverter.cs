@@ -99,6 +99,7 @@ namespace Alsaren.vCloud.Report.JsonConverters
                     rttTemp.AutoHide = JsonConvert.DeserializeObject<bool?>(jsonObject["AutoHide"]?.ToString().ToLower() ?? "") ?? rttTemp.AutoHide;
                     rttTemp.IsAverageColumnWidth = JsonConvert.DeserializeObject<bool?>(jsonObject["IsAverageColumnWidth"]?.ToString().ToLower() ?? "") ?? rttTemp.IsAverageColumnWidth;
                     rttTemp.AllowBreakAcrossPages = JsonConvert.DeserializeObject<bool?>(jsonObject["AllowBreakAcrossPages"]?.ToString().ToLower() ?? "") ?? rttTemp.AllowBreakAcrossPages;
+                    rttTemp.IsFoldOccupy = JsonConvert.DeserializeObject<bool?>(jsonObject["IsFoldOccupy"]?.ToString().ToLower() ?? "") ?? rttTemp.IsFoldOccupy;
 
                     // Cells are assigned after the flags, and each cell already points back to
                     // this table through its Parent.

@@ -20,5 +20,10 @@ namespace Alsaren.vCloud.Report.Models
         Statistical = 0,
         [Description("Measures")]
         Measures = 1,
+        /// <summary>
+        /// The computed part of a result, the text from its first '['.
+        /// </summary>
+        [Description("Compute")]
+        Compute = 2,
     }
 }

@@ -8,7 +8,7 @@ namespace Alsaren.vCloud.Report.Models
     [Serializable]
     [JsonObject]
     [DataContract(IsReference = true, Namespace = "")]
-	public class InputImage : RTImage, IInputImage
+	public class InputImage : RTImage, IInputImage, IInputImageListElement
     {
 	    /// <summary>
         /// The color of image border

@@ -63,6 +63,12 @@ namespace Alsaren.vCloud.Report.Models
         [DataMember]
         public WidthTypeEnum HeightType { get; set; }
 
+        /// <summary>
+        /// Name of the group of values this cell shows in a folding table; empty for other cells.
+        /// </summary>
+        [DataMember]
+        public string GroupField { get; set; }
+
         [DataMember]
         public Borders Borders
         {
@@ -200,6 +206,7 @@ namespace Alsaren.vCloud.Report.Models
             result.Background = Background;
             result.WidthType = WidthType;
             result.HeightType = HeightType;
+            result.GroupField = GroupField;
             result.Borders = Borders.Clone();
             foreach (var block in Blocks)
             {
@@ -222,6 +229,7 @@ namespace Alsaren.vCloud.Report.Models
                 Borders = cell.Borders;
                 WidthType = cell.WidthType;
                 HeightType = cell.HeightType;
+                GroupField = cell.GroupField;
                 ClearBlocks();
                 foreach (var block in cell.Blocks)
                 {

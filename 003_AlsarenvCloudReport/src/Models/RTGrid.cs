@@ -72,7 +72,16 @@ namespace Alsaren.vCloud.Report.Models
         /// Returns a new list on each call, so indexing or counting it in a loop copies the
         /// definitions every time.
         /// </summary>
-        public IReadOnlyList<RTColumnDefinition> ColumnDefinitions => _columnDefinitions.ToList();
+        public IReadOnlyList<RTColumnDefinition> ColumnDefinitions
+        {
+            get => _columnDefinitions.ToList();
+            // Replaces the definitions: clears them, then sets the new ones.
+            set
+            {
+                _columnDefinitions.Clear();
+                SetColumnDefinitions(value);
+            }
+        }
 
         [DataMember]
         [JsonIgnore]
@@ -87,7 +96,15 @@ namespace Alsaren.vCloud.Report.Models
             }
         }
 
-        public IReadOnlyList<RTRowDefinition> RowDefinitions => _rowDefinitions.ToList();
+        public IReadOnlyList<RTRowDefinition> RowDefinitions
+        {
+            get => _rowDefinitions.ToList();
+            set
+            {
+                _rowDefinitions.Clear();
+                SetRowDefinitions(value);
+            }
+        }
 
         [DataMember]
         [JsonIgnore]

@@ -21,6 +21,13 @@ namespace Alsaren.vCloud.Report.Models
         [DataMember]
         public bool AllowBreakAcrossPages { get; set; }
 
+        /// <summary>
+        /// The table folds when it is printed: cells whose group field has no value in the report
+        /// are dropped and the rest close up.
+        /// </summary>
+        [DataMember]
+        public bool IsFoldOccupy { get; set; }
+
         public RTTable(IReportElement parent)
             : base(parent)
         {
@@ -67,6 +74,7 @@ namespace Alsaren.vCloud.Report.Models
             rtTable.AutoHide = AutoHide;
             rtTable.IsAverageColumnWidth = IsAverageColumnWidth;
             rtTable.AllowBreakAcrossPages = AllowBreakAcrossPages;
+            rtTable.IsFoldOccupy = IsFoldOccupy;
             return rtTable;
         }
 
@@ -77,6 +85,7 @@ namespace Alsaren.vCloud.Report.Models
                 AutoHide = rtTable.AutoHide;
                 IsAverageColumnWidth = rtTable.IsAverageColumnWidth;
                 AllowBreakAcrossPages = rtTable.AllowBreakAcrossPages;
+                IsFoldOccupy = rtTable.IsFoldOccupy;
                 base.UpdateElementProperty(rtTable);
             }
         }
@@ -99,6 +108,16 @@ namespace Alsaren.vCloud.Report.Models
             // With AutoHide on, the table shows only if some logical descendant has a tag in the
             // report; an empty table with AutoHide stays hidden.
             return !AutoHide ||
+                   ReportTemplateDocumentHelper.GetLogicalDescendants<Element>(this).Any(x => x.HasTagIn(reportInfo));
+        }
+
+        /// <summary>
+        /// A folding table is left out of a report in which none of its elements has a value, as
+        /// all its cells would fold away; any other table stays.
+        /// </summary>
+        public bool IsFoldVisibleIn(ReportInfo reportInfo)
+        {
+            return !IsFoldOccupy ||
                    ReportTemplateDocumentHelper.GetLogicalDescendants<Element>(this).Any(x => x.HasTagIn(reportInfo));
         }
 
