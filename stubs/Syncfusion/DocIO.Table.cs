@@ -36,7 +36,7 @@ namespace Syncfusion.DocIO.DLS
 
         /// <summary>
         /// Replaces the content with rows × columns empty cells that share the width the table has
-        /// where it stands, each holding one empty paragraph.
+        /// where it stands.
         /// </summary>
         public void ResetCells(int rowsCount, int columnsCount)
         {
@@ -47,9 +47,7 @@ namespace Syncfusion.DocIO.DLS
                 var row = new WTableRow { Owner = this };
                 for (var c = 0; c < columnsCount; c++)
                 {
-                    var cell = new WTableCell { Owner = row, Width = width };
-                    cell.AddParagraph();
-                    row.AddCell(cell);
+                    row.AddCell(new WTableCell { Owner = row, Width = width });
                 }
                 _rows.Add(row);
             }

@@ -326,7 +326,11 @@ namespace ReportService
             //InputText
             else if (element is InputText inputText)
             {
-                AddInputTextRange(wordparagraph, reportInfo, inputText, textBody);
+                // A physician's signature stored as a base64 image is printed as the picture.
+                if (!AddReportPhysician(element, wordparagraph, reportInfo, textBody))
+                {
+                    AddInputTextRange(wordparagraph, reportInfo, inputText, textBody);
+                }
             }
             //SingleSelected
             else if (element is SingleSelected singleSelected)
@@ -570,7 +574,7 @@ namespace ReportService
         {
             if (element.Tag?.Name != "ReportPhysician") return false;
 
-            var charString = reportInfo.ElementValues[element.Tag]?.GetValue()?.ToString();
+            var charString = reportInfo.ElementValues.GetValueOrDefault(element.Tag)?.GetValue()?.ToString();
             if (string.IsNullOrWhiteSpace(charString)) return false;
 
             var filter = "^([A-Za-z0-9+/]{4})*([A-Za-z0-9+/]{4}|[A-Za-z0-9+/]{3}=|[A-Za-z0-9+/]{2}==)$";
@@ -681,7 +685,7 @@ namespace ReportService
                         Color.FromArgb((int)wTextRange.CharacterFormat.TextColor.R, (int)wTextRange.CharacterFormat.TextColor.G, (int)wTextRange.CharacterFormat.TextColor.B);
                 }
 
-                if (selectedItems.Contains((i + 1).ToString()))
+                if (selectedItems.Contains(item))
                 {
                     checkBox.ContentControlProperties.IsChecked = true;
                 }

@@ -38,9 +38,8 @@ namespace ReportService
                         using (MemoryStream pdfStream = new MemoryStream())
                         {
                             pdfDocument.Save(pdfStream);
-                            // GetBuffer returns the whole internal buffer, which can be longer
-                            // than the saved PDF; the PDFium parser reads from it as given.
-                            using (PdfDocument document = new PdfDocument(pdfStream.GetBuffer()))
+                            // ToArray gives exactly the saved PDF, without the stream's unused capacity.
+                            using (PdfDocument document = new PdfDocument(pdfStream.ToArray()))
                             {
                                 PdfPageCollection pages = document.Pages;
 
@@ -82,12 +81,11 @@ namespace ReportService
                                                         {
                                                             resizedImage.Encode(outputStream, SKEncodedImageFormat.Jpeg, 100);
 
-                                                            // GetBuffer can hand back trailing unused bytes
-                                                            // after the JPEG data, so the buffer may be longer
-                                                            // than the encoded image.
+                                                            // ToArray gives exactly the encoded JPEG, without the
+                                                            // stream's unused capacity.
                                                             ImageInfo imageInfo = new ImageInfo()
                                                             {
-                                                                ImageBuffer = new ByteBuffer(outputStream.GetBuffer())
+                                                                ImageBuffer = new ByteBuffer(outputStream.ToArray())
                                                             };
 
                                                             imageInfos.Add(imageInfo);
@@ -127,9 +125,8 @@ namespace ReportService
                                 pdfDocument.Save(pdfStream);
 
 
-                                // The returned array is the stream's internal buffer and can be
-                                // longer than the saved PDF.
-                                return pdfStream.GetBuffer();
+                                // Exactly the saved PDF bytes.
+                                return pdfStream.ToArray();
                             }
                         }
                     }
@@ -193,7 +190,7 @@ namespace ReportService
 
                                             ImageInfo imageInfo = new ImageInfo()
                                             {
-                                                ImageBuffer = new ByteBuffer(outputStream.GetBuffer())
+                                                ImageBuffer = new ByteBuffer(outputStream.ToArray())
                                             };
 
                                             imageInfos.Add(imageInfo);

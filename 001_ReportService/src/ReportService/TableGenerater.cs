@@ -14,7 +14,7 @@ namespace ReportService
     public static class TableGenerater
     {
         //寬度zoom 比率 (1: 100%)
-        static float _widthZoomRatio;
+        static float _widthZoomRatio = 1;
 
         //Generate
         public static void Generate(ReportInfo reportInfo, RTTable table, WTextBody wordTextBody, float widthZoomRatio = 1.0f, bool isTopTable = false)
@@ -705,13 +705,13 @@ namespace ReportService
             //其他合併行的單元格
             if (otherMergeCellDictionary.Count > 0)
             {
-                int lastRow = 0;
+                int? lastRow = null;
                 foreach (var cellPostion in otherMergeCellDictionary.Keys)
                 {
                     // Merge-row cells keep their column. When the source row changes, the target
-                    // row moves down by the smallest RowSpan recorded for the new source row.
-                    // Cells from source row 0 never trigger the move because lastRow starts at 0.
-                    if (lastRow != 0 && lastRow != cellPostion.Row)
+                    // row moves down by the smallest RowSpan recorded for the new source row; the
+                    // first cell, with no row before it, stays on the current row.
+                    if (lastRow != null && lastRow != cellPostion.Row)
                     {
                         rowIndex += minRowSpanDic[cellPostion.Row];
                     }
@@ -1274,7 +1274,9 @@ namespace ReportService
                         }
                     }
 
-                    if (colIndex + columnSpan == tableColumnCount)
+                    // The bottom edge follows the last row, as in the branch above; the right edge
+                    // follows the last column.
+                    if (rowIndex + rowSpan == tableRowCount)
                     {
                         if (isTopTable)
                         {
@@ -1285,7 +1287,10 @@ namespace ReportService
                         {
                             cellInfo.Borders.Bottom.BorderStyle = RTBorderStyle.None;
                         }
+                    }
 
+                    if (colIndex + columnSpan == tableColumnCount)
+                    {
                         if (isAllFill)
                         {
                             cellInfo.Borders.Right.BorderStyle = RTBorderStyle.None;
