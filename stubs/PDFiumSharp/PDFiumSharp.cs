@@ -13,11 +13,8 @@ namespace PDFiumSharp
 {
     public class PdfDocument : IDisposable
     {
-        private readonly byte[] _data;
-
         public PdfDocument(byte[] data)
         {
-            _data = data;
             var sizes = Conversion.GetPageSizes(data);
             Pages = new PdfPageCollection(sizes.Select((size, index) => new PdfPage(data, index, size.Width, size.Height)).ToList());
         }

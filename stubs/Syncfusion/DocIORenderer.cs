@@ -111,11 +111,11 @@ namespace Syncfusion.DocIORenderer
             var width = setup.PageSize.Width - setup.Margins.Left - setup.Margins.Right;
             var header = Items(_section.HeadersFooters.Header, width);
             var footer = Items(_section.HeadersFooters.Footer, width);
-            var footerHeight = footer.Sum(x => x.Height);
-            DrawItems(header, setup.Margins.Left, setup.HeaderDistance);
-            DrawItems(footer, setup.Margins.Left, setup.PageSize.Height - setup.FooterDistance - footerHeight);
+            var footerHeight = Height(footer);
+            Draw(_canvas, header, setup.Margins.Left, setup.HeaderDistance);
+            Draw(_canvas, footer, setup.Margins.Left, setup.PageSize.Height - setup.FooterDistance - footerHeight);
 
-            BodyTop = _y = System.Math.Max(setup.Margins.Top, setup.HeaderDistance + header.Sum(x => x.Height));
+            BodyTop = _y = System.Math.Max(setup.Margins.Top, setup.HeaderDistance + Height(header));
             _bottom = System.Math.Min(setup.PageSize.Height - setup.Margins.Bottom, setup.PageSize.Height - setup.FooterDistance - footerHeight);
         }
 
@@ -125,15 +125,6 @@ namespace Syncfusion.DocIORenderer
             {
                 _pdf.EndPage();
                 _canvas = null;
-            }
-        }
-
-        private void DrawItems(IEnumerable<Item> items, float x, float y)
-        {
-            foreach (var item in items)
-            {
-                item.Draw(_canvas, x, y);
-                y += item.Height;
             }
         }
 
@@ -397,7 +388,7 @@ namespace Syncfusion.DocIORenderer
         private readonly WTableRow _row;
         private readonly int _index;
         private readonly float _left;
-        private readonly List<(WTableCell cell, float width, List<Item> items)> _cells = new List<(WTableCell, float, List<Item>)>();
+        private readonly List<(int column, WTableCell cell, float width, List<Item> items)> _cells = new List<(int, WTableCell, float, List<Item>)>();
 
         public RowItem(Layout layout, WTable table, int index, float width)
         {
@@ -421,7 +412,7 @@ namespace Syncfusion.DocIORenderer
                 var items = cells[i].CellFormat.VerticalMerge == CellMerge.Continue
                     ? new List<Item>()
                     : layout.Items(cells[i], cellWidth - format.Paddings.Left - format.Paddings.Right);
-                _cells.Add((cells[i], cellWidth, items));
+                _cells.Add((i, cells[i], cellWidth, items));
             }
 
             var content = _cells.Select(c => layout.Height(c.items) + format.Paddings.Top + format.Paddings.Bottom).DefaultIfEmpty(0).Max();
@@ -447,7 +438,7 @@ namespace Syncfusion.DocIORenderer
             }
             var format = _table.TableFormat;
             x += _left;
-            foreach (var (cell, width, items) in _cells)
+            foreach (var (column, cell, width, items) in _cells)
             {
                 var rect = SKRect.Create(x, y, width, Height);
                 if (cell.CellFormat.BackColor.A > 0)
@@ -474,7 +465,6 @@ namespace Syncfusion.DocIORenderer
                 canvas.Restore();
 
                 // Inside a vertical merge there is no line between the rows it joins.
-                var column = _row.Cells.ToList().IndexOf(cell);
                 var below = _index + 1 < _table.Rows.Count && column < _table.Rows[_index + 1].Cells.Count
                     ? _table.Rows[_index + 1].Cells[column] : null;
                 var merged = below?.CellFormat.VerticalMerge == CellMerge.Continue;
