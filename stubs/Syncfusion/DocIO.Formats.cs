@@ -215,6 +215,11 @@ namespace Syncfusion.DocIO.DLS
         public PageNumberStyle PageNumberStyle { get; set; }
         public float HeaderDistance { get; set; } = 36;
         public float FooterDistance { get; set; } = 36;
+
+        /// <summary>
+        /// The width between the left and right margins.
+        /// </summary>
+        internal float ClientWidth => PageSize.Width - Margins.Left - Margins.Right;
     }
 
     public class MarginsF

@@ -95,8 +95,7 @@ namespace Syncfusion.DocIO.DLS
                 }
                 if (owner is WSection section)
                 {
-                    var setup = section.PageSetup;
-                    return setup.PageSize.Width - setup.Margins.Left - setup.Margins.Right;
+                    return section.PageSetup.ClientWidth;
                 }
             }
             return 0;

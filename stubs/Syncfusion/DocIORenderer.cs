@@ -79,8 +79,7 @@ namespace Syncfusion.DocIORenderer
                 }
                 NewPage();
                 var setup = section.PageSetup;
-                var width = setup.PageSize.Width - setup.Margins.Left - setup.Margins.Right;
-                foreach (var item in Items(section.Body, width))
+                foreach (var item in Items(section.Body, setup.ClientWidth))
                 {
                     if (_y + item.Height > _bottom && _y > BodyTop)
                     {
@@ -108,9 +107,8 @@ namespace Syncfusion.DocIORenderer
                 _canvas?.Clear(ToSkColor(_document.Background.Color));
             }
 
-            var width = setup.PageSize.Width - setup.Margins.Left - setup.Margins.Right;
-            var header = Items(_section.HeadersFooters.Header, width);
-            var footer = Items(_section.HeadersFooters.Footer, width);
+            var header = Items(_section.HeadersFooters.Header, setup.ClientWidth);
+            var footer = Items(_section.HeadersFooters.Footer, setup.ClientWidth);
             var footerHeight = Height(footer);
             Draw(_canvas, header, setup.Margins.Left, setup.HeaderDistance);
             Draw(_canvas, footer, setup.Margins.Left, setup.PageSize.Height - setup.FooterDistance - footerHeight);
