@@ -100,6 +100,24 @@ namespace Tests
         }
 
         [Fact]
+        public void Template_SavesToAndLoadsFromAStreamWithEitherSerializer()
+        {
+            var json = new ReportTemplateJsonSerializer();
+            var document = Template();
+            foreach (var serializer in new IReportTemplateSerializer[] { json, new ReportTemplateDataContractSerializer() })
+            {
+                using (var stream = new MemoryStream())
+                {
+                    document.Save(stream, serializer);
+                    stream.Position = 0;
+                    var loaded = ReportTemplateDocument.Load(stream, serializer);
+                    Assert.Equal(json.GetSerializeJson(document), json.GetSerializeJson(loaded));
+                }
+                Assert.Null(ReportTemplateDocument.Load(new MemoryStream(Encoding.UTF8.GetBytes("neither")), serializer));
+            }
+        }
+
+        [Fact]
         public void StoredTemplates_OpenInEitherFormatAndOlderVersionsAreFixedUp()
         {
             var json = new ReportTemplateJsonSerializer();

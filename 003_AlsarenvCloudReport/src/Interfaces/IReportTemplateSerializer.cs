@@ -1,7 +1,9 @@
+using System.IO;
+
 namespace Alsaren.vCloud.Report.Interfaces
 {
     /// <summary>
-    /// Converts templates to and from storage; DeSerialize reads from a file path only.
+    /// Converts templates to and from storage: a file path or a caller's stream.
     /// </summary>
     public interface IReportTemplateSerializer
     {
@@ -11,5 +13,7 @@ namespace Alsaren.vCloud.Report.Interfaces
         /// </summary>
         string GetSerializeJson(IReportTemplateDocument reportTemplateDocument);
         IReportTemplateDocument DeSerialize(string filePath);
+        void Serialize(Stream stream, IReportTemplateDocument reportTemplateDocument);
+        IReportTemplateDocument DeSerialize(Stream stream);
     }
 }

@@ -48,16 +48,16 @@ namespace Alsaren.vCloud.Report.Models
 
         public void Serialize(string filePath, IReportTemplateDocument reportTemplateDocument)
         {
-            // This overwrites the caller's document Version before anything is written.
-            reportTemplateDocument.Version = ReportTemplateVersion.GetReportTemplateVersion();
             using (var stream = File.Create(filePath))
             {
                 Serialize(stream, reportTemplateDocument);
             }
         }
 
-        public void Serialize(FileStream stream, IReportTemplateDocument reportTemplateDocument)
+        public void Serialize(Stream stream, IReportTemplateDocument reportTemplateDocument)
         {
+            // This overwrites the caller's document Version before anything is written.
+            reportTemplateDocument.Version = ReportTemplateVersion.GetReportTemplateVersion();
             using (var xmlWrtier =XmlWriter.Create(stream, WriterSettings))
             {
                 Serializer.WriteStartObject(xmlWrtier, reportTemplateDocument);

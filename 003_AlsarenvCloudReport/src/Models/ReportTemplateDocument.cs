@@ -285,7 +285,7 @@ namespace Alsaren.vCloud.Report.Models
 
         public static IReportTemplateDocument Load(Stream stream, IReportTemplateSerializer reportTemplateSerializer)
         {
-            return null;
+            return reportTemplateSerializer.DeSerialize(stream);
         }
 
         /// <summary>
@@ -322,6 +322,7 @@ namespace Alsaren.vCloud.Report.Models
 
         public void Save(Stream stream, IReportTemplateSerializer reportTemplateSerializer)
         {
+            reportTemplateSerializer.Serialize(stream, this);
         }
 
         /// <summary>

@@ -18,11 +18,20 @@ namespace Alsaren.vCloud.Report.Models
         /// </summary>
         public void Serialize(string filePath, IReportTemplateDocument reportTemplateDocument)
         {
+            using (var stream = new MemoryStream())
+            {
+                Serialize(stream, reportTemplateDocument);
+                FileHelper.SaveFile(filePath, stream.ToArray());
+            }
+        }
+
+        public void Serialize(Stream stream, IReportTemplateDocument reportTemplateDocument)
+        {
             reportTemplateDocument.Version = ReportTemplateVersion.GetReportTemplateVersion();
             var str = GetSerializeJson(reportTemplateDocument);
             // UTF8Encoding built with no arguments writes no byte order mark.
             var bytes = new UTF8Encoding().GetBytes(str);
-            FileHelper.SaveFile(filePath, bytes);
+            stream.Write(bytes, 0, bytes.Length);
         }
 
         public string GetSerializeJson(IReportTemplateDocument reportTemplateDocument)
