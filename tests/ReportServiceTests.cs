@@ -233,6 +233,39 @@ namespace Tests
             Assert.Null(ReportWordDocumentManager.GetGenerateWordDocumentAdaptPageSetting(null, RTPageSize.B5, new RTThickness(0)));
         }
 
+        [Fact]
+        public void SingleSelectedVertical_TicksItsValueOneItemALine()
+        {
+            var document = new ReportTemplateDocument();
+            var report = new ReportInfo { Template = document };
+            var items = new List<string> { "Male", "Female" };
+            var empty = new ElementTag("empty-id", "Empty", false);
+            report.ElementValues[ElementTag.PatientGender] = new TextElementValue("Female");
+            report.ElementValues[empty] = new TextElementValue("");
+            foreach (var tag in new[] { ElementTag.PatientGender, empty })
+            {
+                Element<SingleSelectedVertical>(document, tag, x => x.Items = items);
+                // A folding table whose group holds only the selector is kept only when it has a value.
+                var folding = Samples.Table(document, 1, 1);
+                folding.IsFoldOccupy = true;
+                var cell = (RTCell)folding.GetCell(0, 0);
+                cell.GroupField = tag.Name;
+                cell.ClearBlocks();
+                cell.AddBlock(ReportTemplateDocument.CreateElement<Paragraph>(cell));
+                var selector = Samples.Add<SingleSelectedVertical>((Paragraph)cell.Blocks[0]);
+                selector.Tag = tag;
+                selector.Items = items;
+                document.AddBlock(folding);
+            }
+
+            using (var word = (ReportWordDocument)ReportWordDocumentManager.GetGenerateWordDocument(report))
+            {
+                var body = word.Sections.Single().Body;
+                Assert.Equal(new[] { "[ ]Male", "[x]Female", "[ ]Male", "[x]Female", "[ ]Male", "[ ]Female" }, Texts(body).Where(x => x != ""));
+                Assert.Equal(3, body.ChildEntities.OfType<WTable>().Count());
+            }
+        }
+
         private static ElementTag Group(RTCell cell, string group, ReportInfo report, string value)
         {
             var tag = new ElementTag(group + "-id", group, false);

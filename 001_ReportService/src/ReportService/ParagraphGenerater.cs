@@ -285,6 +285,14 @@ namespace ReportService
 
                 return false;
             }
+            //SingleSelectedVertical
+            else if (element is SingleSelectedVertical singleSelectedVertical)
+            {
+                if (!inputGroupFieldList.Contains(tempGroupField.ToLower())) inputGroupFieldList.Add(tempGroupField.ToLower());
+                if (singleSelectedVertical.Tag == null) return false;
+
+                return reportInfo.ElementValues.ContainsKey(singleSelectedVertical.Tag) && reportInfo.ElementValues[singleSelectedVertical.Tag] is TextElementValue selecteTextElements && !string.IsNullOrEmpty(selecteTextElements.Value);
+            }
             //DateTimeElement
             else if (element is DateTimeElement dateTimeElement)
             {
@@ -405,6 +413,24 @@ namespace ReportService
                 wTextBody.ChildEntities.Remove(wordparagraph);
                 IWTable wTable = wTextBody.AddTable();
                 AddCheckBoxVertical(wTable, multiSelectedVertical, multiSelectedVertical.Items, selecteItems);
+            }
+            //SingleSelectedVertical
+            else if (element is SingleSelectedVertical singleSelectedVertical)
+            {
+                List<string> selecteItems = new List<string>();
+                if (singleSelectedVertical.Tag == null) return;
+
+                if (reportInfo.ElementValues.ContainsKey(singleSelectedVertical.Tag) && reportInfo.ElementValues[singleSelectedVertical.Tag] is TextElementValue selecteTextElements && selecteTextElements != null)
+                {
+                    selecteItems.Add(selecteTextElements.Value);
+                }
+
+                WTextBody wTextBody = wordparagraph.Owner as WTextBody;
+                if (wTextBody == null) return;
+
+                wTextBody.ChildEntities.Remove(wordparagraph);
+                IWTable wTable = wTextBody.AddTable();
+                AddCheckBoxVertical(wTable, singleSelectedVertical, singleSelectedVertical.Items, selecteItems);
             }
             //DateTimeElement
             else if (element is DateTimeElement dateTimeElement)
