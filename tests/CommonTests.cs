@@ -37,8 +37,8 @@ namespace Tests
             Assert.Equal(string.Empty, DesBuilder.Decrypt(""));
             Assert.Empty(DesBuilder.BytesDecrypt(new byte[] { 1, 2, 3 }));
             Assert.Empty(DesBuilder.BytesEncrypt(null));
-            // A key that is not 8 bytes fails inside the provider: the input comes back as it was.
-            Assert.Equal(new byte[] { 5 }, DesBuilder.BytesEncrypt(new byte[] { 5 }, "SHORT"));
+            // A key that is not 8 bytes fails inside the provider: nothing comes back, not the plain bytes.
+            Assert.Empty(DesBuilder.BytesEncrypt(new byte[] { 5 }, "SHORT"));
         }
 
         [Fact]

@@ -223,7 +223,7 @@ namespace Alsaren.IUS.Common
 
         bool ICollection<T>.IsReadOnly
         {
-            get { return true; }
+            get { return false; }
         }
 
         T IList<T>.this[int index]
@@ -308,6 +308,11 @@ namespace Alsaren.IUS.Common
 
             public void Dispose()
             {
+                if (_owner == null)
+                {
+                    return;
+                }
+
                 Counter--;
                 if (Counter > 0)
                 {
@@ -330,8 +335,8 @@ namespace Alsaren.IUS.Common
                             removeList.AddRange(arg.RemovedItems);
                         }
                     }
-                    var tmpAdd = addList.Except(removeList).ToList();
-                    var tmpRemove = removeList.Except(addList).ToList();
+                    var tmpAdd = addList.ToList();
+                    var tmpRemove = removeList.Where(x => !tmpAdd.Remove(x)).ToList();
 
                     if (tmpAdd.Count > 0 || tmpRemove.Count > 0)
                     {

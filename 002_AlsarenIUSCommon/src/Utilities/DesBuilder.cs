@@ -104,7 +104,7 @@ namespace Alsaren.IUS.Common.Utilities
             catch (Exception ex)
             {
                 Logger.WriteLineError($"BytesEncrypt {ex}");
-                return value;
+                return new byte[0];
             }
         }
 
