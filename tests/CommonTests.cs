@@ -157,6 +157,13 @@ namespace Tests
                 var composit = new CompositBuffer(new IBuffer[] { small, new ByteBuffer(Encoding.UTF8.GetBytes("+more")) });
                 composit.SaveAs(Path.Combine(folder, "composit.bin"));
                 Assert.Equal("small+more", File.ReadAllText(Path.Combine(folder, "composit.bin")));
+
+                using (var pool = new CacheStream())
+                using (var cached = new CacheBuffer(pool, Encoding.UTF8.GetBytes("cached")))
+                {
+                    cached.SaveAs(Path.Combine(folder, "cached.bin"));
+                }
+                Assert.Equal("cached", File.ReadAllText(Path.Combine(folder, "cached.bin")));
             }
             finally
             {

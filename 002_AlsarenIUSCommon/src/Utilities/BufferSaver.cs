@@ -27,9 +27,9 @@ namespace Alsaren.IUS.Common.Utilities
                     stream.Write(lastBytes, 0, lastBytes.Length);
                 }
             }
-            else if (buffer is ByteBuffer)
+            else if (buffer is ByteBuffer || buffer is CacheBuffer)
             {
-                var byteBuffer = buffer as ByteBuffer;
+                var byteBuffer = buffer;
                 stream.Write(byteBuffer.GetBytes(), 0, byteBuffer.Size);
             }
             else if (buffer is CompositBuffer)
@@ -65,9 +65,9 @@ namespace Alsaren.IUS.Common.Utilities
                         stream.Write(lastBytes, 0, lastBytes.Length);
                     }
                 }
-                else if (buffer is ByteBuffer)
+                else if (buffer is ByteBuffer || buffer is CacheBuffer)
                 {
-                    var byteBuffer = buffer as ByteBuffer;
+                    var byteBuffer = buffer;
                     stream.Write(byteBuffer.GetBytes(), 0, byteBuffer.Size);
                 }
                 else if (buffer is CompositBuffer)
