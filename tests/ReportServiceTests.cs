@@ -338,6 +338,67 @@ namespace Tests
                 var outer = word.Sections.Single().Body.ChildEntities.OfType<WTable>().Single();
                 Assert.Equal("v00 | v01_ / v10 | v11", Cells(outer.Rows[0].Cells[0].ChildEntities.OfType<WTable>().Single()));
             }
+
+            // Fields whose label sits above their value keep all their cells, one field under the
+            // other, below the title when there is one; two folding tables in one cell are both written.
+            document = new ReportTemplateDocument();
+            report = new ReportInfo { Template = document };
+            foreach (var title in new[] { "Title", null })
+            {
+                var stacked = Samples.Table(document, 3, 2);
+                stacked.IsFoldOccupy = true;
+                stacked.MergeCell(0, 0, 0, 1);
+                var titleCell = (RTCell)stacked.GetCell(0, 0);
+                titleCell.GroupField = "title";
+                if (title != null)
+                {
+                    titleCell.AddBlock(Samples.Paragraph(titleCell, title));
+                }
+                ((RTCell)stacked.GetCell(1, 0)).GroupField = "a";
+                ((RTCell)stacked.GetCell(1, 1)).GroupField = "b";
+                Group((RTCell)stacked.GetCell(2, 0), "a", report, "1");
+                Group((RTCell)stacked.GetCell(2, 1), "b", report, "2");
+                document.AddBlock(stacked);
+            }
+            parent = Samples.Table(document, 1, 1);
+            cell = parent.GetCell(0, 0);
+            cell.ClearBlocks();
+            foreach (var group in new[] { "x", "y" })
+            {
+                nested = Samples.Table(cell, 1, 1);
+                nested.IsFoldOccupy = true;
+                Group((RTCell)nested.GetCell(0, 0), group, report, group + "1");
+                cell.AddBlock(nested);
+            }
+            document.AddBlock(parent);
+            using (var word = (ReportWordDocument)ReportWordDocumentManager.GetGenerateWordDocument(report))
+            {
+                var tables = word.Sections.Single().Body.ChildEntities.OfType<WTable>().ToList();
+                Assert.Equal("Title |  / 1,0 |  / 1_ |  / 1,1 |  / 2_ | ", Cells(tables[0]));
+                Assert.Equal("1,0 |  / 1_ |  / 1,1 |  / 2_ | ", Cells(tables[1]));
+                Assert.Equal(new[] { "x1", "y1" }, Texts(tables[2].Rows[0].Cells[0]).Select(x => x.Trim()).Where(x => x != ""));
+            }
+        }
+
+        [Fact]
+        public void WordDocument_IsNullWhenAnElementFails()
+        {
+            // A signature whose value is empty leaves its place empty; one naming a missing file
+            // fails the whole document instead of giving part of it.
+            var document = new ReportTemplateDocument();
+            var report = new ReportInfo { Template = document };
+            Element<InputImage>(document, ElementTag.DigitalSignature, x => { x.Width = 60; x.Height = 60; });
+            document.AddBlock(Samples.Paragraph(document, "after"));
+            report.ElementValues[ElementTag.DigitalSignature] = new TextElementValue(null);
+            using (var word = (ReportWordDocument)ReportWordDocumentManager.GetGenerateWordDocument(report))
+            {
+                Assert.Equal("after", Texts(word.Sections.Single().Body).Last(x => x != ""));
+            }
+
+            report.ElementValues[ElementTag.DigitalSignature] = new TextElementValue("/missing/signature.png");
+            Assert.Null(ReportWordDocumentManager.GetGenerateWordDocument(report));
+            Assert.Null(ReportWordDocumentManager.GetGenerateWordDocumentAdaptPageSetting(report, document.PageSize, document.PagePadding));
+            Assert.Null(new ReportPreviewImagesGenerater().ConvertReportToPdf(report));
         }
 
         /// <summary>

@@ -567,7 +567,7 @@ namespace ReportService
                     {
                         imageElementValues.AddRange(imageListElementValue.Value);
                     }
-                    else if (elementValue.GetValue().GetType() == typeof(string))
+                    else if (elementValue.GetValue()?.GetType() == typeof(string))
                     {
                         string imgUrl = (string)elementValue.GetValue();
                         if (!string.IsNullOrWhiteSpace(imgUrl))

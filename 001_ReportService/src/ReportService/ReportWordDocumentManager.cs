@@ -45,11 +45,11 @@ namespace ReportService
              // Reset to 1 so tables keep template widths; only the adapted-page builder sets
              // another ratio.
              _widthZoomRatio =1;
+            // No document is built, and null is returned, when there is no report.
+            if (reportInfo == null) return null;
             var wordDocument = new ReportWordDocument();
             try
             {
-                // The document built above is dropped and null returned when there is no report.
-                if (reportInfo == null) return null;
                 _showImageIndex = reportInfo.ElementValues != null && reportInfo.ElementValues
                                      .ContainsKey(ElementTag.AIIndexFlag);
                 // The clone is edited below (distances, header height), so the caller's template
@@ -172,8 +172,10 @@ namespace ReportService
             }
             catch (Exception e)
             {
-                // On failure the partly built document is still returned, never null.
+                // On failure the partly built document is closed and null returned, as for no report.
                 Logger.WriteLineError($"Generate word document error {e}");
+                wordDocument.Close();
+                return null;
             }
 
             return wordDocument;
@@ -185,10 +187,10 @@ namespace ReportService
         public static IReportWordDocument GetGenerateWordDocumentAdaptPageSetting(ReportInfo reportInfo, RTPageSize pageSize, RTThickness pagePadding)
         {
            
+            if (reportInfo == null) return null;
             var wordDocument = new ReportWordDocument();
             try
             {
-                if (reportInfo == null) return null;
                 _showImageIndex = reportInfo.ElementValues != null && reportInfo.ElementValues
                                      .ContainsKey(ElementTag.AIIndexFlag);
                 reportInfo = reportInfo.Clone();
@@ -303,6 +305,8 @@ namespace ReportService
             catch (Exception e)
             {
                 Logger.WriteLineError($"Generate word document error {e}");
+                wordDocument.Close();
+                return null;
             }
 
             return wordDocument;

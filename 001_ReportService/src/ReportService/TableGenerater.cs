@@ -153,8 +153,9 @@ namespace ReportService
                             if (childTableInfo?.Count > 0)
                             {
                                 // Only the first entry is taken, which is the child's single
-                                // cellId entry.
-                                parentTableInfo.Add(childTableInfo.FirstOrDefault().Key, childTableInfo.FirstOrDefault().Value);
+                                // cellId entry. Two tables in one cell add up their savings.
+                                parentTableInfo.TryGetValue(childTableInfo.FirstOrDefault().Key, out var saved);
+                                parentTableInfo[childTableInfo.FirstOrDefault().Key] = saved + childTableInfo.FirstOrDefault().Value;
                             }
                     }
                 } 
@@ -202,7 +203,7 @@ namespace ReportService
         /// Regroups a fold-occupy table in place: cells, row definitions and possibly columns are
         /// replaced. It returns { cellId: original height minus new height } so the caller can
         /// shrink the row that holds this table. Any exception is written to the console and
-        /// swallowed, so the table can be left partly changed.
+        /// thrown on, so a partly changed table is not written.
         /// </summary>
         private static Dictionary<string, double> ResetParentRowDefinitions(RTTable table, ReportInfo reportInfo, string cellId, double colWidth)
         {
@@ -356,6 +357,7 @@ namespace ReportService
             catch (Exception ex)
             {
                 Console.WriteLine(string.Format("Generate table isFoldOccupy error {0}", ex));
+                throw;
             }
 
             return result;
@@ -746,7 +748,7 @@ namespace ReportService
             Dictionary<CellPostion, ICell> existCellDictionary, int columnCount, Dictionary<string, RTRowDefinition> cellRowInfos, ICell waitCloneICell,
             bool isAllFill, bool isTopTable, bool isHiddenBorder)
         {
-            var existCells = existCellDictionary.Where(c => ((RTCell)(object)c.Value).GroupField.ToLower() == groupFieldList[0]).ToList() ?? new List<KeyValuePair<CellPostion, ICell>>();
+            var existCells = existCellDictionary.ToList();
             if (fixedGroupFields.Count == groupFieldList.Count)//當沒有有值得groupfield時直接回傳空數值
             {
                 return new Dictionary<CellPostion, ICell>();
@@ -805,7 +807,7 @@ namespace ReportService
             //resert ((RTGrid) table).Cells
             int otherMergeCount = pivotColumns - (groupFieldList.Count - fixedGroupFields.Count);
             var deffcellCount = otherMergeCount * groupMaxRows.Count * otherMergeCells.Count;
-            var maxCellCount = deffcellCount + (groupFieldList.Count - fixedGroupFields.Count) * existCells.Count + fixedGroupFields.Count;
+            var maxCellCount = deffcellCount + (groupFieldList.Count - fixedGroupFields.Count) * existNotFixedCells.Count + fixedGroupFields.Count;
             var allRow = ((RTGrid)table).RowDefinitions.Count;//allRow == rowCount
 
             var resultCellDictionary = new Dictionary<CellPostion, ICell>();
@@ -852,9 +854,11 @@ namespace ReportService
                     int rowMergeIndex= maxRow;
                     var cells = existCells.Where(c => ((RTCell)(object)c.Value).GroupField.ToLower() == rangeGroupField[k]).OrderBy(c => c.Key.Row).ThenBy(c => c.Key.Column).ToList();
                     var curKeyRowIndexs = cells.Select(c => c.Key.Row).Distinct().ToList();
+                    // Taken before the keys move, so a cell moved onto a later source row is not placed twice.
+                    var cellsByRow = cells.ToLookup(c => c.Key.Row);
                     for (int d = 0; d < curKeyRowIndexs.Count; d++)
                     {
-                        var rowCellDic=cells.Where(c => c.Key.Row == curKeyRowIndexs[d]).ToList() ?? new List<KeyValuePair<CellPostion, ICell>>();
+                        var rowCellDic=cellsByRow[curKeyRowIndexs[d]].ToList() ?? new List<KeyValuePair<CellPostion, ICell>>();
 
                         foreach (var rowCell in rowCellDic)
                         {
@@ -1572,7 +1576,8 @@ namespace ReportService
         //Index值顯示在atlasElement左上處function
         private static byte[] GetImageBytesWithIndex(byte[] imgBytes,int index,double width,double height)
         {
-            byte[] imgWithIndexBytes = new byte[] { };
+            // When decoding or drawing fails, the image is used as it is, without the index.
+            byte[] imgWithIndexBytes = imgBytes;
             try
             {
                 using (var bitmap = SKBitmap.Decode(imgBytes))
@@ -1610,8 +1615,9 @@ namespace ReportService
                             // The font scales with the output size. For a 100-high cell the bitmap
                             // is 300 high, giving 3 × 0.6 × 14 = 25.2, rounded to 25.
                             var fontSize = Math.Round(originText*14);
-                            var font = new SKFont(SKTypeface.FromFamilyName("Arial"), (float) fontSize);
-                            var paint = new SKPaint
+                            using var typeface = SKTypeface.FromFamilyName("Arial");
+                            using var font = new SKFont(typeface, (float) fontSize);
+                            using var paint = new SKPaint
                             {
                                 Color = SKColors.SkyBlue
                             };
@@ -1620,7 +1626,7 @@ namespace ReportService
                             {
                                 using (MemoryStream memStream = new MemoryStream())
                                 {
-                                    image.Encode(SKEncodedImageFormat.Jpeg, 100).SaveTo(memStream);
+                                    using (var data = image.Encode(SKEncodedImageFormat.Jpeg, 100)) data.SaveTo(memStream);
                                     imgWithIndexBytes = memStream.ToArray();
                                 }
                             }
