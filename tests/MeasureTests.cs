@@ -16,24 +16,25 @@ namespace Tests
             var rows = MeasureXmlData.XmlDatas
                 .Select(x => $"{x.ModeId}/{x.ItemId}/{x.MethodId}/{x.OutputId}/{x.CalculationId}/{x.UnitId}")
                 .ToArray();
+            // Complex items come first, then the simple ones (LVd is flagged ContainSimpleMeasureItem).
             Assert.Equal(new[]
             {
-                "Tissue/LVd//Distance//cm", "Tissue/LVd//Distance//mm",
-                "Tissue/LVd//Distance/HalfLVd/cm", "Tissue/LVd//Distance/HalfLVd/mm",
                 "Tissue/EF//FS//fraction", "Tissue/EF//FS//percent",
                 "Tissue/EF//EF//fraction", "Tissue/EF//EF//percent",
                 "Tissue/Kidney/Trace/Length//mm", "Tissue/Kidney/Trace/Length//cm",
                 "Tissue/Kidney/Caliper/Length//mm", "Tissue/Kidney/Caliper/Length//cm",
+                "Tissue/LVd//Distance//cm", "Tissue/LVd//Distance//mm",
+                "Tissue/LVd//Distance/HalfLVd/cm", "Tissue/LVd//Distance/HalfLVd/mm",
                 "Calculation/HalfLVd//HalfLVd/HalfLVd/cm", "Calculation/HalfLVd//HalfLVd/HalfLVd/mm",
             }, rows);
 
-            var ef = MeasureXmlData.XmlDatas[6];
+            var ef = MeasureXmlData.XmlDatas[2];
             Assert.Equal("2D", ef.ModeDescription);
             Assert.Equal("Ejection fraction", ef.OutputDescriptionValue);
             Assert.Equal("Fractional shortening", ef.DefaultOutputDescriptionValue);
             Assert.Equal("No unit", ef.UnitDescription);
-            Assert.Equal("Half LV diameter", MeasureXmlData.XmlDatas[2].CalculationDescription);
-            Assert.Equal("Trace", MeasureXmlData.XmlDatas[10].DefaultMethodId);
+            Assert.Equal("Half LV diameter", MeasureXmlData.XmlDatas[10].CalculationDescription);
+            Assert.Equal("Trace", MeasureXmlData.XmlDatas[6].DefaultMethodId);
             Assert.Equal(new[] { "mm", "cm" }, MeasureXmlData.UnitExGroups["cm"].Select(x => x.Element("Unit").Value));
             Assert.Equal("LV diameter", MeasureXmlData.TryTranslate("LVd"));
             Assert.Equal("Unknown", MeasureXmlData.TryTranslate("Unknown"));
@@ -55,6 +56,8 @@ namespace Tests
             Assert.Equal("HalfLVd", tag.Match(MeasureXmlData.XmlDatas).First().CalculationId);
             tag.Method = "Trace";
             Assert.Empty(tag.Match(MeasureXmlData.XmlDatas));
+            // A tag with no output at all matches nothing.
+            Assert.Empty(new MeasureTag { Mode = "Tissue", BaseType = "Distance" }.Match(MeasureXmlData.XmlDatas));
 
             // A tag from before OutputV2 matches by its output name, the method deciding the order.
             var legacy = new MeasureTag { Mode = "Tissue", BaseType = "Distance", Method = "Caliper", Unit = "mm" };
@@ -128,6 +131,7 @@ namespace Tests
                 File.Delete(path);
             }
             Assert.Null(MeasureDataSerializer.Deserialize("[1, 2"));
+            Assert.Null(MeasureDataSerializer.Deserialize(MeasureDataSerializer.Serialize(new MeasureDataInfo { ReportTemplateId = "t" })).MeasureElementValues);
             Assert.Null(MeasureDataSerializer.DeserializeFromFile(path));
         }
 

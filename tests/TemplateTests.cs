@@ -171,6 +171,20 @@ namespace Tests
             Assert.Empty(table.GetCell(1, 1).Blocks);
             cellParagraph.UnDelete(null, 0);
             Assert.Equal(original, serializer.GetSerializeJson(document));
+
+            // The sole element of a cell's second paragraph comes back into that cell.
+            var cell = table.GetCell(0, 0);
+            var second = Samples.Paragraph(cell, "second");
+            cell.AddBlock(second);
+            var secondText = second.Elements[0];
+            secondText.Delete();
+            secondText.UnDelete(null, 0);
+            Assert.Same(second, cell.Blocks[1]);
+            Assert.Equal(2, document.Blocks.Count);
+
+            var atlas = ReportTemplateDocument.CreateElement<AtlasElement>(document);
+            atlas.IsReadOnly = true;
+            Assert.True(((AtlasElement)atlas.Clone()).IsReadOnly);
         }
 
         [Fact]

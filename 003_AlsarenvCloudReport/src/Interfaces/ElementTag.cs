@@ -308,6 +308,7 @@ namespace Alsaren.vCloud.Report.Interfaces
             BSA,
             AB,
             Ectopic,
+            Gravida,
             Para,
             PSA,
             PPSACoefficient,

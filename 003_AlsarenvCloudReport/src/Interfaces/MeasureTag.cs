@@ -236,7 +236,7 @@ namespace Alsaren.vCloud.Report.Interfaces
             }
 
             matched -= 4;
-            if (data.OutputDescriptionValue.Contains(match))
+            if (match != null && data.OutputDescriptionValue.Contains(match))
             {
                 return matched;
             }
@@ -248,8 +248,9 @@ namespace Alsaren.vCloud.Report.Interfaces
             }
 
             matched -= 4;
-            // A substring of OutputId is the last accepted tier; anything else is rejected.
-            if (!data.OutputId.Contains(match))
+            // A substring of OutputId is the last accepted tier; anything else, or no output at all,
+            // is rejected.
+            if (match == null || !data.OutputId.Contains(match))
             {
                 return int.MinValue;
             }

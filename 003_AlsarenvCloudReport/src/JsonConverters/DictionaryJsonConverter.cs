@@ -16,9 +16,9 @@ namespace Alsaren.vCloud.Report.JsonConverters
             JsonSerializer serializer)
         {
             // Entries are read as an array of key and value pairs rather than a JSON object, which
-            // lets keys be more than strings; a repeated key throws.
+            // lets keys be more than strings; a repeated key throws, and null reads back as null.
             return serializer.Deserialize<KeyValuePair<TKey, TValue>[]>(reader)
-                .ToDictionary(x => x.Key, x => x.Value);
+                ?.ToDictionary(x => x.Key, x => x.Value);
         }
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

@@ -97,6 +97,7 @@ namespace Alsaren.vCloud.Report.Models
             cloneElement.Row = this.Row;
             cloneElement.Column = this.Column;
             cloneElement.HasImageBorder = this.HasImageBorder;
+            cloneElement.IsReadOnly = this.IsReadOnly;
             cloneElement.TransparentBackground = this.TransparentBackground;
             cloneElement.HasGap = this.HasGap;
             return cloneElement;
@@ -125,6 +126,7 @@ namespace Alsaren.vCloud.Report.Models
                 this.Row = element2.Row;
                 this.Column = element2.Column;
                 this.HasImageBorder = element2.HasImageBorder;
+                this.IsReadOnly = element2.IsReadOnly;
                 this.TransparentBackground = element2.TransparentBackground;
                 this.HasGap = element2.HasGap;
                 // Own fields are copied before base runs, because base raises the change events.

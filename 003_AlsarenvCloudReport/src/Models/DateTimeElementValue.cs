@@ -45,8 +45,15 @@ namespace Alsaren.vCloud.Report.Models
                 return null;
             }
 
+            // A date is kept as it is, to the tick and with its kind.
+            if (value is DateTime dateTime)
+            {
+                return dateTime;
+            }
+
             DateTime result;
-            // Parsing uses the current culture. Unparseable text becomes null.
+            // Other values are parsed as text, using the current culture. Unparseable text becomes
+            // null.
             if (DateTime.TryParse(value.ToString(), out result))
             {
                 return result;

@@ -315,8 +315,16 @@ namespace Alsaren.vCloud.Report.Models
                                 if (paragraph.Elements.Count == 1 && paragraph.Elements[0].Id == this.Id)
                                 {
                                     // The paragraph contains only this element, so the whole
-                                    // paragraph is re-inserted into the document at its own Index.
-                                    document.InsertBlock(paragraph, paragraph.Index);
+                                    // paragraph is re-inserted at its own Index, into its cell or
+                                    // the document.
+                                    if (paragraph.Parent is ICell paragraphCell)
+                                    {
+                                        paragraphCell.InsertBlock(paragraph, paragraph.Index);
+                                    }
+                                    else
+                                    {
+                                        document.InsertBlock(paragraph, paragraph.Index);
+                                    }
                                 }  //正常單行狀態，直接插入
                                 else
                                 {

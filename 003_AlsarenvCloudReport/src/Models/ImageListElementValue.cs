@@ -117,7 +117,7 @@ namespace Alsaren.vCloud.Report.Models
             
             // Matches by the wrapped value rather than by reference, and removes only the first
             // match.
-            T item = _listElementValues.FirstOrDefault(v => v.GetValue().Equals(value.GetValue()));
+            T item = _listElementValues.FirstOrDefault(v => Equals(v.GetValue(), value.GetValue()));
             if (item != null)
             {
                 _listElementValues.Remove(item);

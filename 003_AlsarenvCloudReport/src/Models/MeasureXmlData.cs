@@ -461,7 +461,10 @@ namespace Alsaren.vCloud.Report.Models
 		{
 			// Resources are read from the entry assembly, so a host with a different entry
 			// assembly or no entry assembly will not find these files.
-			return XDocument.Load(Assembly.GetEntryAssembly()?.GetManifestResourceStream($"ReportTemplateDesigner.Resources.{path}"));
+			using (var stream = Assembly.GetEntryAssembly()?.GetManifestResourceStream($"ReportTemplateDesigner.Resources.{path}"))
+			{
+				return XDocument.Load(stream);
+			}
 		}
 
 		private static string GetOutputDescription(XElement output)
@@ -498,6 +501,7 @@ namespace Alsaren.vCloud.Report.Models
 				if (subMethodIds?.Contains(subItemId) == true)
 				{
 					descendants.RemoveAt(i + 1);
+					i--;
 				}
 			}
 
@@ -519,9 +523,9 @@ namespace Alsaren.vCloud.Report.Models
 
 		private static bool IsValidItem(XElement item, bool complex)
 		{
-			// Returns items whose subtree is flagged when complex is true; otherwise returns the
-			// unflagged items.
-			return complex == item.DescendantsAndSelf().Any(x => x.GetAttributeValue("ContainSimpleMeasureItem") == bool.TrueString);
+			// Returns the unflagged items when complex is true; otherwise returns the items whose
+			// subtree is flagged ContainSimpleMeasureItem.
+			return complex != item.DescendantsAndSelf().Any(x => x.GetAttributeValue("ContainSimpleMeasureItem") == bool.TrueString);
 		}
 
 		/// <summary>

@@ -20,11 +20,11 @@ namespace Alsaren.vCloud.Report.Models
                 throw new ArgumentNullException(nameof(category));
             }
 
-            // For "A|B|C", ValueName is "C" and CreatorTree is ["A","B"]. Remove drops the first
-            // match, so in "C|B|C" the leading "C" is removed and the tree becomes ["B","C"].
+            // For "A|B|C", ValueName is "C" and CreatorTree is ["A","B"]; in "C|B|C" the tree is
+            // ["C","B"].
             var items = name.Split('|').ToList();
             ValueName = items.Last();
-            items.Remove(ValueName);
+            items.RemoveAt(items.Count - 1);
             CreatorTree = items.AsReadOnly();
             Name = name;
             Unit = unit;

@@ -50,9 +50,9 @@ namespace Alsaren.vCloud.Report.Models
             var selected = new SingleSelectedVertical(null);
             InitializeCloneTextElement(selected);
             selected.IsReadOnly = IsReadOnly;
-            // The clone gets its own item list; DisplayStyle is not copied, so the copy keeps the
-            // type default.
+            // The clone gets its own item list.
             selected.Items = Items.ToList();
+            selected.DisplayStyle = DisplayStyle;
             return selected;
         }
 
@@ -61,8 +61,9 @@ namespace Alsaren.vCloud.Report.Models
             if (element is SingleSelectedVertical singleSelected)
             {
                 IsReadOnly = singleSelected.IsReadOnly;
-                // The update shares the source's Items list and leaves DisplayStyle unchanged.
+                // The update shares the source's Items list.
                 Items = singleSelected.Items;
+                DisplayStyle = singleSelected.DisplayStyle;
                 base.UpdateElementProperty(singleSelected);
             }
         }
