@@ -345,11 +345,8 @@ namespace Alsaren.IUS.Common
                     }
                 }
                 Args.Clear();
-                if (_owner != null)
-                {
-                    _owner._locker = null;
-                    _owner = null;
-                }
+                _owner._locker = null;
+                _owner = null;
             }
         }
     }

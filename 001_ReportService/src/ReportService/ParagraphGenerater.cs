@@ -567,9 +567,8 @@ namespace ReportService
                     {
                         imageElementValues.AddRange(imageListElementValue.Value);
                     }
-                    else if (elementValue.GetValue()?.GetType() == typeof(string))
+                    else if (elementValue.GetValue() is string imgUrl)
                     {
-                        string imgUrl = (string)elementValue.GetValue();
                         if (!string.IsNullOrWhiteSpace(imgUrl))
                         {
                             Uri uri = new Uri(imgUrl);

@@ -154,8 +154,9 @@ namespace ReportService
                             {
                                 // Only the first entry is taken, which is the child's single
                                 // cellId entry. Two tables in one cell add up their savings.
-                                parentTableInfo.TryGetValue(childTableInfo.FirstOrDefault().Key, out var saved);
-                                parentTableInfo[childTableInfo.FirstOrDefault().Key] = saved + childTableInfo.FirstOrDefault().Value;
+                                var childInfo = childTableInfo.FirstOrDefault();
+                                parentTableInfo.TryGetValue(childInfo.Key, out var saved);
+                                parentTableInfo[childInfo.Key] = saved + childInfo.Value;
                             }
                     }
                 } 

@@ -29,8 +29,7 @@ namespace Alsaren.IUS.Common.Utilities
             }
             else if (buffer is ByteBuffer || buffer is CacheBuffer)
             {
-                var byteBuffer = buffer;
-                stream.Write(byteBuffer.GetBytes(), 0, byteBuffer.Size);
+                stream.Write(buffer.GetBytes(), 0, buffer.Size);
             }
             else if (buffer is CompositBuffer)
             {
@@ -67,8 +66,7 @@ namespace Alsaren.IUS.Common.Utilities
                 }
                 else if (buffer is ByteBuffer || buffer is CacheBuffer)
                 {
-                    var byteBuffer = buffer;
-                    stream.Write(byteBuffer.GetBytes(), 0, byteBuffer.Size);
+                    stream.Write(buffer.GetBytes(), 0, buffer.Size);
                 }
                 else if (buffer is CompositBuffer)
                 {
