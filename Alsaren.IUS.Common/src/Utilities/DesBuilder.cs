@@ -10,7 +10,7 @@ namespace Alsaren.IUS.Common.Utilities
     {
         private const string EncryptKey = "CHANGEME";
 
-        private static readonly byte[] Keys = new byte[] {0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08};
+        private static readonly byte[] IV = new byte[] {0x01, 0x02, 0x03, 0x04, 0x05, 0x06, 0x07, 0x08};
 
         public static string Encrypt(string value)
         {
@@ -21,12 +21,11 @@ namespace Alsaren.IUS.Common.Utilities
             try
             {
                 var key = Encoding.UTF8.GetBytes(EncryptKey);
-                var keys = Keys;
                 var inputByteArray = Encoding.UTF8.GetBytes(value);
                 var des = new DESCryptoServiceProvider();
                 using (var ms = new MemoryStream())
                 {
-                    using (CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(key, keys),
+                    using (CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(key, IV),
                         CryptoStreamMode.Write))
                     {
                         cs.Write(inputByteArray, 0, inputByteArray.Length);
@@ -55,12 +54,11 @@ namespace Alsaren.IUS.Common.Utilities
             {
                 value = value.Substring(1, value.Length - 2);
                 var key = Encoding.UTF8.GetBytes(EncryptKey);
-                var keys = Keys;
                 var inputByteArray = Convert.FromBase64String(value);
                 var des = new DESCryptoServiceProvider();
                 using (var ms = new MemoryStream())
                 {
-                    using (var cs = new CryptoStream(ms, des.CreateDecryptor(key, keys),
+                    using (var cs = new CryptoStream(ms, des.CreateDecryptor(key, IV),
                         CryptoStreamMode.Write))
                     {
                         cs.Write(inputByteArray, 0, inputByteArray.Length);
@@ -87,15 +85,13 @@ namespace Alsaren.IUS.Common.Utilities
             {
                 var key = Encoding.UTF8.GetBytes(
                     string.IsNullOrWhiteSpace(encryptKey) ? EncryptKey : encryptKey);
-                var keys = Keys;
-                var inputByteArray = value;
                 var des = new DESCryptoServiceProvider();
                 using (var ms = new MemoryStream())
                 {
-                    using (CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(key, keys),
+                    using (CryptoStream cs = new CryptoStream(ms, des.CreateEncryptor(key, IV),
                         CryptoStreamMode.Write))
                     {
-                        cs.Write(inputByteArray, 0, inputByteArray.Length);
+                        cs.Write(value, 0, value.Length);
                         cs.FlushFinalBlock();
                         return ms.ToArray();
                     }
@@ -119,15 +115,13 @@ namespace Alsaren.IUS.Common.Utilities
             {
                 var key = Encoding.UTF8.GetBytes(
                     string.IsNullOrWhiteSpace(encryptKey) ? EncryptKey : encryptKey);
-                var keys = Keys;
-                var inputByteArray = value;
                 var des = new DESCryptoServiceProvider();
                 using (var ms = new MemoryStream())
                 {
-                    using (CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(key, keys),
+                    using (CryptoStream cs = new CryptoStream(ms, des.CreateDecryptor(key, IV),
                         CryptoStreamMode.Write))
                     {
-                        cs.Write(inputByteArray, 0, inputByteArray.Length);
+                        cs.Write(value, 0, value.Length);
                         cs.FlushFinalBlock();
                         return ms.ToArray();
                     }
