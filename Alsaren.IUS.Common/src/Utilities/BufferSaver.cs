@@ -8,9 +8,8 @@ namespace Alsaren.IUS.Common.Utilities
         public static void Save(this IBuffer buffer, Stream stream)
         {
             stream.Position = stream.Length;
-            if (buffer is FileBuffer)
+            if (buffer is FileBuffer fileBuffer)
             {
-                var fileBuffer = buffer as FileBuffer;
                 var size = fileBuffer.Size;
                 int blockSize = 1024 * 1024;
                 var blockCount = size / blockSize;
@@ -31,9 +30,8 @@ namespace Alsaren.IUS.Common.Utilities
             {
                 stream.Write(buffer.GetBytes(), 0, buffer.Size);
             }
-            else if (buffer is CompositBuffer)
+            else if (buffer is CompositBuffer compositBuffer)
             {
-                var compositBuffer = buffer as CompositBuffer;
                 foreach (var childBuffer in compositBuffer.Buffers)
                 {
                     stream.Write(childBuffer.GetBytes(), 0, childBuffer.Size);
@@ -45,9 +43,8 @@ namespace Alsaren.IUS.Common.Utilities
         {
             using (var stream = File.Create(filePath))
             {
-                if (buffer is FileBuffer)
+                if (buffer is FileBuffer fileBuffer)
                 {
-                    var fileBuffer = buffer as FileBuffer;
                     var size = fileBuffer.Size;
                     int blockSize = 1024 * 1024;
                     var blockCount = size / blockSize;
@@ -68,9 +65,8 @@ namespace Alsaren.IUS.Common.Utilities
                 {
                     stream.Write(buffer.GetBytes(), 0, buffer.Size);
                 }
-                else if (buffer is CompositBuffer)
+                else if (buffer is CompositBuffer compositBuffer)
                 {
-                    var compositBuffer = buffer as CompositBuffer;
                     foreach (var childBuffer in compositBuffer.Buffers)
                     {
                         stream.Write(childBuffer.GetBytes(), 0, childBuffer.Size);

@@ -15,8 +15,6 @@ namespace Alsaren.IUS.Common.Utilities
 
         private readonly ManualResetEvent _event = new ManualResetEvent(false);
 
-        private readonly object locker = new object();
-
         public Cache()
         {
             StartExpireCheckTask();
@@ -24,8 +22,7 @@ namespace Alsaren.IUS.Common.Utilities
 
         public T Get<T>(string key)
         {
-            CacheEntity entity = null;
-            if (_cache.TryGetValue(key, out entity))
+            if (_cache.TryGetValue(key, out var entity))
             {
                 if (entity.IsExpired)
                 {
@@ -67,7 +64,7 @@ namespace Alsaren.IUS.Common.Utilities
             {
                 Key = key,
                 Value = value,
-                _absoluteExpiration = expiredAt
+                AbsoluteExpiration = expiredAt
             };
             _cache.AddOrUpdate(key, id => { return entity; }, (id, exist) => { return entity; });
         }
@@ -84,8 +81,7 @@ namespace Alsaren.IUS.Common.Utilities
 
         public bool Remove(string key)
         {
-            CacheEntity entity = null;
-            return _cache.TryRemove(key, out entity);
+            return _cache.TryRemove(key, out _);
         }
 
         public long Size()
@@ -132,18 +128,18 @@ namespace Alsaren.IUS.Common.Utilities
 
         public object Value { get; set; }
 
-        internal DateTimeOffset? _absoluteExpiration { get; set; }
+        internal DateTimeOffset? AbsoluteExpiration { get; set; }
 
         public bool IsExpired
         {
             get
             {
-                if (!_absoluteExpiration.HasValue)
+                if (!AbsoluteExpiration.HasValue)
                 {
                     return false;
                 }
 
-                return _absoluteExpiration.Value <= DateTimeOffset.UtcNow;
+                return AbsoluteExpiration.Value <= DateTimeOffset.UtcNow;
             }
         }
     }
