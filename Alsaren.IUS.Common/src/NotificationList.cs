@@ -17,7 +17,7 @@ namespace Alsaren.IUS.Common
         {
             if (capacity < 0)
             {
-                throw new ArgumentOutOfRangeException("capacity", "capcity less than zero");
+                throw new ArgumentOutOfRangeException("capacity", "capacity less than zero");
             }
 
             this._collectionChangedCallback = collectionChangedCallback;
@@ -335,13 +335,13 @@ namespace Alsaren.IUS.Common
                             removeList.AddRange(arg.RemovedItems);
                         }
                     }
-                    var tmpAdd = addList.ToList();
-                    var tmpRemove = removeList.Where(x => !tmpAdd.Remove(x)).ToList();
+                    var added = addList.ToList();
+                    var removed = removeList.Where(x => !added.Remove(x)).ToList();
 
-                    if (tmpAdd.Count > 0 || tmpRemove.Count > 0)
+                    if (added.Count > 0 || removed.Count > 0)
                     {
                         _owner._collectionChangedCallback(_owner,
-                            new CollectionChangedArgs<T>(tmpRemove, tmpAdd));
+                            new CollectionChangedArgs<T>(removed, added));
                     }
                 }
                 Args.Clear();

@@ -4,7 +4,7 @@ using System.IO;
 namespace Alsaren.IUS.Common.IO
 {
     /// <summary>
-    /// 粮的缓存池分配资源
+    /// 从缓存池分配的资源
     /// </summary>
     public class CacheBuffer : IBuffer
     {
@@ -62,7 +62,7 @@ namespace Alsaren.IUS.Common.IO
             var bytesRead = _stream.Read(bytes, 0, _size);
             if (bytesRead != _size)
             {
-                throw new IOException(string.Format("Get data from stram error, size:{0}, read:{1}", _size, bytesRead));
+                throw new IOException(string.Format("Get data from stream error, size:{0}, read:{1}", _size, bytesRead));
             }
             return bytes;
         }
