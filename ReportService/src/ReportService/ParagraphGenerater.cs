@@ -86,7 +86,7 @@ namespace ReportService
             staticTextTemp.LineWidth = 0;
 
             IWTextRange wtext = wordparagraph.AppendTextEx(string.Empty);
-            SetCharacterFormat(wtext, (StaticText)staticTextTemp, (bool?)(staticText.GetReportTemplateDocument().InvertColor));    //此处静态变量影响带单位的正负号和度有颜色问题
+            SetCharacterFormat(wtext, staticTextTemp, staticText.GetReportTemplateDocument().InvertColor);    //此处静态变量影响带单位的正负号和度有颜色问题
             SetTextElementValue(staticTextTemp, wtext, text);
         }
 
@@ -100,7 +100,7 @@ namespace ReportService
                     List<CommentTextElementValue> commentTextElementValues = reportCommentsElementValue.Value.ToList();
                     for (int i = 0; i < commentTextElementValues.Count; i++)
                     {
-                        var commentTextElementValue = commentTextElementValues[i] as CommentTextElementValue;
+                        var commentTextElementValue = commentTextElementValues[i];
                         inputText += commentTextElementValue.Value;
                     }
 
@@ -200,18 +200,18 @@ namespace ReportService
                 }
                 else
                 {
-                    List<string> selecteItems = new List<string>();
+                    List<string> selectedItems = new List<string>();
                     if (singleSelected.Tag == null) return false;
 
-                    if (reportInfo.ElementValues.ContainsKey(singleSelected.Tag) && reportInfo.ElementValues[singleSelected.Tag] is TextElementValue selecteTextElements && selecteTextElements != null)
+                    if (reportInfo.ElementValues.ContainsKey(singleSelected.Tag) && reportInfo.ElementValues[singleSelected.Tag] is TextElementValue selectedTextElements && selectedTextElements != null)
                     {
-                        if (!string.IsNullOrEmpty(selecteTextElements.Value))
+                        if (!string.IsNullOrEmpty(selectedTextElements.Value))
                         {
-                            selecteItems.Add(selecteTextElements.Value);
+                            selectedItems.Add(selectedTextElements.Value);
                         }
                     }
 
-                    if (selecteItems?.Count > 0)
+                    if (selectedItems?.Count > 0)
                     {
                         return true;
                     }
@@ -233,12 +233,12 @@ namespace ReportService
                 }
                 else
                 {
-                    List<string> selecteItems = new List<string>();
+                    List<string> selectedItems = new List<string>();
                     if (multiSelected.Tag == null) return false;
 
-                    if (reportInfo.ElementValues.ContainsKey(multiSelected.Tag) && reportInfo.ElementValues[multiSelected.Tag] is StringListElementValue selecteStringElements && selecteStringElements != null)
+                    if (reportInfo.ElementValues.ContainsKey(multiSelected.Tag) && reportInfo.ElementValues[multiSelected.Tag] is StringListElementValue selectedStringElements && selectedStringElements != null)
                     {
-                        List<string> stringTextElementValues = selecteStringElements.Value?.Where(d => !string.IsNullOrEmpty(d.Value)).Select(v => v.Value).ToList();
+                        List<string> stringTextElementValues = selectedStringElements.Value?.Where(d => !string.IsNullOrEmpty(d.Value)).Select(v => v.Value).ToList();
                         if (stringTextElementValues == null)
                         {
                             stringTextElementValues = new List<string>();
@@ -246,11 +246,11 @@ namespace ReportService
 
                         if (stringTextElementValues?.Count > 0)
                         {
-                            selecteItems.AddRange(stringTextElementValues);
+                            selectedItems.AddRange(stringTextElementValues);
                         }
                     }
 
-                    if (selecteItems?.Count > 0)
+                    if (selectedItems?.Count > 0)
                     {
                         return true;
                     }
@@ -261,12 +261,12 @@ namespace ReportService
             else if (element is MultiSelectedVertical multiSelectedVertical)
             {
                 if (!inputGroupFieldList.Contains(tempGroupField.ToLower())) inputGroupFieldList.Add(tempGroupField.ToLower());
-                List<string> selecteItems = new List<string>();
+                List<string> selectedItems = new List<string>();
                 if (multiSelectedVertical.Tag == null) return false;
 
-                if (reportInfo.ElementValues.ContainsKey(multiSelectedVertical.Tag) && reportInfo.ElementValues[multiSelectedVertical.Tag] is StringListElementValue selecteStringElements && selecteStringElements != null)
+                if (reportInfo.ElementValues.ContainsKey(multiSelectedVertical.Tag) && reportInfo.ElementValues[multiSelectedVertical.Tag] is StringListElementValue selectedStringElements && selectedStringElements != null)
                 {
-                    List<string> stringTextElementValues = selecteStringElements.Value?.Where(d => !string.IsNullOrEmpty(d.Value)).Select(v => v.Value).ToList();
+                    List<string> stringTextElementValues = selectedStringElements.Value?.Where(d => !string.IsNullOrEmpty(d.Value)).Select(v => v.Value).ToList();
                     if (stringTextElementValues == null)
                     {
                         stringTextElementValues = new List<string>();
@@ -274,11 +274,11 @@ namespace ReportService
 
                     if (stringTextElementValues?.Count > 0)
                     {
-                        selecteItems.AddRange(stringTextElementValues);
+                        selectedItems.AddRange(stringTextElementValues);
                     }
                 }
 
-                if (selecteItems?.Count > 0)
+                if (selectedItems?.Count > 0)
                 {
                     return true;
                 }
@@ -291,7 +291,7 @@ namespace ReportService
                 if (!inputGroupFieldList.Contains(tempGroupField.ToLower())) inputGroupFieldList.Add(tempGroupField.ToLower());
                 if (singleSelectedVertical.Tag == null) return false;
 
-                return reportInfo.ElementValues.ContainsKey(singleSelectedVertical.Tag) && reportInfo.ElementValues[singleSelectedVertical.Tag] is TextElementValue selecteTextElements && !string.IsNullOrEmpty(selecteTextElements.Value);
+                return reportInfo.ElementValues.ContainsKey(singleSelectedVertical.Tag) && reportInfo.ElementValues[singleSelectedVertical.Tag] is TextElementValue selectedTextElements && !string.IsNullOrEmpty(selectedTextElements.Value);
             }
             //DateTimeElement
             else if (element is DateTimeElement dateTimeElement)
@@ -326,8 +326,7 @@ namespace ReportService
         private static void AddElement(IElement element, IWParagraph wordparagraph, ReportInfo reportInfo, WTextBody textBody)
         {
             //StaticText
-            StaticText staticText = element as StaticText;
-            if (staticText != null)
+            if (element is StaticText staticText)
             {
                 Split(staticText.Text).ToList().ForEach(x => AddStaticText(wordparagraph, staticText, x));
             }
@@ -349,17 +348,17 @@ namespace ReportService
                 }
                 else
                 {
-                    List<string> selecteItems = new List<string>();
+                    List<string> selectedItems = new List<string>();
                     if (singleSelected.Tag == null) return;
 
-                    if (reportInfo.ElementValues.ContainsKey(singleSelected.Tag) && reportInfo.ElementValues[singleSelected.Tag] is TextElementValue selecteTextElements && selecteTextElements != null)
+                    if (reportInfo.ElementValues.ContainsKey(singleSelected.Tag) && reportInfo.ElementValues[singleSelected.Tag] is TextElementValue selectedTextElements && selectedTextElements != null)
                     {
-                        selecteItems.Add(selecteTextElements.Value);
+                        selectedItems.Add(selectedTextElements.Value);
                     }
 
                     if (singleSelected.DisplayStyle == SelectorDisplayStyle.ShowAllItems)
                     {
-                        AddCheckBox(wordparagraph, singleSelected, singleSelected.Items, selecteItems);
+                        AddCheckBox(wordparagraph, singleSelected, singleSelected.Items, selectedItems);
                     }
                 }
             }
@@ -372,17 +371,17 @@ namespace ReportService
                 }
                 else
                 {
-                    List<string> selecteItems = new List<string>();
+                    List<string> selectedItems = new List<string>();
                     if (multiSelected.Tag == null) return;
 
-                    if (reportInfo.ElementValues.ContainsKey(multiSelected.Tag) && reportInfo.ElementValues[multiSelected.Tag] is StringListElementValue selecteStringElements && selecteStringElements != null)
+                    if (reportInfo.ElementValues.ContainsKey(multiSelected.Tag) && reportInfo.ElementValues[multiSelected.Tag] is StringListElementValue selectedStringElements && selectedStringElements != null)
                     {
-                        selecteItems.AddRange(selecteStringElements.Value.Select(v => v.Value));
+                        selectedItems.AddRange(selectedStringElements.Value.Select(v => v.Value));
                     }
 
                     if (multiSelected.DisplayStyle == SelectorDisplayStyle.ShowAllItems)
                     {
-                        AddCheckBox(wordparagraph, multiSelected, multiSelected.Items, selecteItems);
+                        AddCheckBox(wordparagraph, multiSelected, multiSelected.Items, selectedItems);
                     }
 
                     if (multiSelected.DisplayStyle == SelectorDisplayStyle.CheckBoxV)
@@ -392,19 +391,19 @@ namespace ReportService
 
                         wTextBody.ChildEntities.Remove(wordparagraph);
                         IWTable wTable = wTextBody.AddTable();
-                        AddCheckBoxV(wTable, multiSelected, multiSelected.Items, selecteItems);
+                        AddCheckBoxV(wTable, multiSelected, multiSelected.Items, selectedItems);
                     }
                 }
             }
             //MultiSelectedVertical
             else if (element is MultiSelectedVertical multiSelectedVertical)
             {
-                List<string> selecteItems = new List<string>();
+                List<string> selectedItems = new List<string>();
                 if (multiSelectedVertical.Tag == null) return;
 
-                if (reportInfo.ElementValues.ContainsKey(multiSelectedVertical.Tag) && reportInfo.ElementValues[multiSelectedVertical.Tag] is StringListElementValue selecteStringElements && selecteStringElements != null)
+                if (reportInfo.ElementValues.ContainsKey(multiSelectedVertical.Tag) && reportInfo.ElementValues[multiSelectedVertical.Tag] is StringListElementValue selectedStringElements && selectedStringElements != null)
                 {
-                    selecteItems.AddRange(selecteStringElements.Value.Select(v => v.Value));
+                    selectedItems.AddRange(selectedStringElements.Value.Select(v => v.Value));
                 }
 
                 WTextBody wTextBody = wordparagraph.Owner as WTextBody;
@@ -412,17 +411,17 @@ namespace ReportService
 
                 wTextBody.ChildEntities.Remove(wordparagraph);
                 IWTable wTable = wTextBody.AddTable();
-                AddCheckBoxVertical(wTable, multiSelectedVertical, multiSelectedVertical.Items, selecteItems);
+                AddCheckBoxVertical(wTable, multiSelectedVertical, multiSelectedVertical.Items, selectedItems);
             }
             //SingleSelectedVertical
             else if (element is SingleSelectedVertical singleSelectedVertical)
             {
-                List<string> selecteItems = new List<string>();
+                List<string> selectedItems = new List<string>();
                 if (singleSelectedVertical.Tag == null) return;
 
-                if (reportInfo.ElementValues.ContainsKey(singleSelectedVertical.Tag) && reportInfo.ElementValues[singleSelectedVertical.Tag] is TextElementValue selecteTextElements && selecteTextElements != null)
+                if (reportInfo.ElementValues.ContainsKey(singleSelectedVertical.Tag) && reportInfo.ElementValues[singleSelectedVertical.Tag] is TextElementValue selectedTextElements && selectedTextElements != null)
                 {
-                    selecteItems.Add(selecteTextElements.Value);
+                    selectedItems.Add(selectedTextElements.Value);
                 }
 
                 WTextBody wTextBody = wordparagraph.Owner as WTextBody;
@@ -430,7 +429,7 @@ namespace ReportService
 
                 wTextBody.ChildEntities.Remove(wordparagraph);
                 IWTable wTable = wTextBody.AddTable();
-                AddCheckBoxVertical(wTable, singleSelectedVertical, singleSelectedVertical.Items, selecteItems);
+                AddCheckBoxVertical(wTable, singleSelectedVertical, singleSelectedVertical.Items, selectedItems);
             }
             //DateTimeElement
             else if (element is DateTimeElement dateTimeElement)
@@ -455,8 +454,7 @@ namespace ReportService
                     TextElementValue textElementValue = reportInfo.ElementValues[dateTimeElement.Tag] as TextElementValue;
                     if (textElementValue != null && !string.IsNullOrWhiteSpace(textElementValue.Value))
                     {
-                        DateTime dateTime;
-                        if (DateTime.TryParse(textElementValue.Value, out dateTime))
+                        if (DateTime.TryParse(textElementValue.Value, out var dateTime))
                         {
                             if (TranslateHelper.CurrentLanguage == "Chinese")
                             {
@@ -470,20 +468,20 @@ namespace ReportService
                     }
                 }
 
-                SetCharacterFormat(iwtext, (DateTimeElement)dateTimeElement);
+                SetCharacterFormat(iwtext, dateTimeElement);
                 iwtext.Text = dateTimeToStr;
             }
             //Space
             else if (element is Space space)
             {
                 IWTextRange iwtext = wordparagraph.AppendText(string.Empty);
-                int i = 0;
+                int spaceCount = 0;
                 if (space.SpaceWidth > 0)
                 {
-                    i = (int)Math.Floor(space.SpaceWidth / 5.2);
+                    spaceCount = (int)Math.Floor(space.SpaceWidth / 5.2);
                 }
 
-                for (int i2 = 0; i2 < i; i2++)
+                for (int i = 0; i < spaceCount; i++)
                 {
                     iwtext.Text += " ";
                 }
@@ -492,12 +490,12 @@ namespace ReportService
                 iwtext.CharacterFormat.FontSize = 10.5f;
             }
             //主要是添加一条直线
-            else if (element is Line element1)
+            else if (element is Line line)
             {
 
-                TableGenerater.GenerateTableLine(textBody, element1);
+                TableGenerater.GenerateTableLine(textBody, line);
 
-                Paragraph paragraph = element1.Parent as Paragraph;
+                Paragraph paragraph = line.Parent as Paragraph;
                 if (paragraph.Elements.All(a => a is Line))
                 {
                     textBody.ChildEntities.Remove(wordparagraph);
@@ -507,14 +505,14 @@ namespace ReportService
             else if (element is PageNumberElement pageNumberElement)
             {
                 IWField partialPageNumberField = wordparagraph.AppendField("PG", FieldType.FieldPage);
-                SetCharacterFormat(partialPageNumberField, (PageNumberElement)pageNumberElement);
+                SetCharacterFormat(partialPageNumberField, pageNumberElement);
                 if (pageNumberElement.PageNumberStyle == Alsaren.vCloud.Report.Interfaces.PageNumberStyle.NumberAndTotalNumber)
                 {
                     IWTextRange symbolText = wordparagraph.AppendText("/");
-                    SetCharacterFormat(symbolText, (PageNumberElement)pageNumberElement);
+                    SetCharacterFormat(symbolText, pageNumberElement);
 
                     IWField pageCountField = wordparagraph.AppendField("NP", FieldType.FieldNumPages);
-                    SetCharacterFormat(pageCountField, (PageNumberElement)pageNumberElement);
+                    SetCharacterFormat(pageCountField, pageNumberElement);
                 }
 
             }
@@ -632,7 +630,7 @@ namespace ReportService
             return false;
         }
 
-        private static void AddCheckBoxVertical(IWTable wordTable, ITextElement textElement, List<string> items, List<string> selecteItems)
+        private static void AddCheckBoxVertical(IWTable wordTable, ITextElement textElement, List<string> items, List<string> selectedItems)
         {
             wordTable.TableFormat.Borders.BorderType = Syncfusion.DocIO.DLS.BorderStyle.None;
             wordTable.TableFormat.Paddings.All = 0;
@@ -644,17 +642,17 @@ namespace ReportService
             int i = 0;
             foreach (var item in items)
             {
-                IWParagraph wordparagraph = (wordTable.Rows[i].Cells[0] as WTextBody).AddParagraph();
+                IWParagraph wordparagraph = wordTable.Rows[i].Cells[0].AddParagraph();
                 InlineContentControl checkBox = wordparagraph.AppendInlineContentControl(ContentControlType.CheckBox) as InlineContentControl;
                 if (checkBox == null)
                 {
                     return;
                 }
                 IWTextRange wtext = wordparagraph.AppendText(item);
-                SetCharacterFormat(wtext, (ITextElement)textElement);
+                SetCharacterFormat(wtext, textElement);
                 checkBox.ParagraphItems.Add(wtext);
 
-                SetCheckBoxFormart(checkBox);
+                SetCheckBoxFormat(checkBox);
                 WTextRange wTextRange = checkBox.ParagraphItems.FirstItem as WTextRange;
                 if (wTextRange != null)
                 {
@@ -664,7 +662,7 @@ namespace ReportService
                         Color.FromArgb((int)wTextRange.CharacterFormat.TextColor.R, (int)wTextRange.CharacterFormat.TextColor.G, (int)wTextRange.CharacterFormat.TextColor.B);
                 }
 
-                if (selecteItems.Contains(item))
+                if (selectedItems.Contains(item))
                 {
                     checkBox.ContentControlProperties.IsChecked = true;
                 }
@@ -689,7 +687,7 @@ namespace ReportService
             int i = 0;
             foreach (var item in items)
             {
-                IWParagraph wordparagraph = (wordTable.Rows[i].Cells[0] as WTextBody).AddParagraph();
+                IWParagraph wordparagraph = wordTable.Rows[i].Cells[0].AddParagraph();
                 InlineContentControl checkBox = wordparagraph.AppendInlineContentControl(ContentControlType.CheckBox) as InlineContentControl;
                 if (checkBox == null)
                 {
@@ -697,10 +695,10 @@ namespace ReportService
                 }
 
                 IWTextRange wtext = wordparagraph.AppendText(item);
-                SetCharacterFormat(wtext, (ITextElement)textElement);
+                SetCharacterFormat(wtext, textElement);
                 checkBox.ParagraphItems.Add(wtext);
 
-                SetCheckBoxFormart(checkBox);
+                SetCheckBoxFormat(checkBox);
                 WTextRange wTextRange = checkBox.ParagraphItems.FirstItem as WTextRange;
                 if (wTextRange != null)
                 {
@@ -730,10 +728,10 @@ namespace ReportService
                 }
 
                 IWTextRange wtext = wordparagraph.AppendText(item);
-                SetCharacterFormat(wtext, (ITextElement)textElement);
+                SetCharacterFormat(wtext, textElement);
                 checkBox.ParagraphItems.Add(wtext);
 
-                SetCheckBoxFormart(checkBox);
+                SetCheckBoxFormat(checkBox);
                 WTextRange wTextRange = checkBox.ParagraphItems.FirstItem as WTextRange;
                 if (wTextRange != null)
                 {
@@ -752,14 +750,14 @@ namespace ReportService
             }
         }
 
-        private static void SetCheckBoxFormart(InlineContentControl checkBox)
+        private static void SetCheckBoxFormat(InlineContentControl checkBox)
         {
-            CheckBoxState cbst = new CheckBoxState();
+            CheckBoxState checkedState = new CheckBoxState();
 
-            cbst.Font = "Wingdings";
-            cbst.Value = "þ";
+            checkedState.Font = "Wingdings";
+            checkedState.Value = "þ";
 
-            checkBox.ContentControlProperties.CheckedState = cbst;
+            checkBox.ContentControlProperties.CheckedState = checkedState;
         }
 
         private static void SetPictureAlignment(IImage image, IWPicture staticPicture)
@@ -815,9 +813,9 @@ namespace ReportService
         }
 
 
-        private static void SetLineDashStyle(Line line1, Syncfusion.DocIO.DLS.Shape lineShape)
+        private static void SetLineDashStyle(Line line, Syncfusion.DocIO.DLS.Shape lineShape)
         {
-            switch (line1.BorderStyle)
+            switch (line.BorderStyle)
             {
                 case RTBorderStyle.Solid:
                     lineShape.LineFormat.DashStyle = Syncfusion.DocIO.LineDashing.Solid;
@@ -850,7 +848,7 @@ namespace ReportService
                     List<CommentTextElementValue> commentTextElementValues = reportCommentsElementValue.Value.ToList();
                     for (int i = 0; i < commentTextElementValues.Count; i++)
                     {
-                        var commentTextElementValue = commentTextElementValues[i] as CommentTextElementValue;
+                        var commentTextElementValue = commentTextElementValues[i];
                         textValue = commentTextElementValue.Value;
                         if (i != 0)
                         {
@@ -994,20 +992,20 @@ namespace ReportService
         {
             wtext.Text = textElementValue;
 
-            int LineLength = 0;
+            int lineLength = 0;
             if (textElement.LineWidth > 0)
             {
-                LineLength = (int)Math.Round(textElement.LineWidth / 5.2, 0, MidpointRounding.AwayFromZero);  //5.2不是很合理
+                lineLength = (int)Math.Round(textElement.LineWidth / 5.2, 0, MidpointRounding.AwayFromZero);  //5.2不是很合理
             }
             else
             {
-                LineLength = textElement.LineLength;
+                lineLength = textElement.LineLength;
             }
 
-            if (LineLength > textElementValue.Length)
+            if (lineLength > textElementValue.Length)
             {
                 string text = string.Empty;
-                for (int i = 0; i < LineLength - wtext.Text.Length; i++)
+                for (int i = 0; i < lineLength - wtext.Text.Length; i++)
                 {
                     text += " ";
                 }
