@@ -41,10 +41,8 @@ namespace ReportService
                             // ToArray gives exactly the saved PDF, without the stream's unused capacity.
                             using (PdfDocument document = new PdfDocument(pdfStream.ToArray()))
                             {
-                                PdfPageCollection pages = document.Pages;
-
-                                 foreach(PdfPage item in pages)
-                                    {
+                                foreach (PdfPage item in document.Pages)
+                                {
                                     // Each side is four times the page size in points, so a 595 x
                                     // 842 page renders to a 2380 x 3368 bitmap.
                                     int width = (int)(item.Size.Width * 4);
@@ -156,9 +154,7 @@ namespace ReportService
 
             using (PdfDocument document = new PdfDocument(pdfPath))
             {
-                PdfPageCollection pages = document.Pages;
-
-                foreach (PdfPage item in pages)
+                foreach (PdfPage item in document.Pages)
                 {
                     // Same 4x scale as the report preview path, so both give images of equal size
                     // per page.

@@ -10,7 +10,5 @@ namespace ReportService
     /// </summary>
     public class ReportWordDocument : WordDocument, IReportWordDocument
     {
-        #region Constructors
-        #endregion
     }
 }

@@ -16,18 +16,18 @@ namespace ReportService
     {
         #region Private Method
 
-       #region Pagination
+        #region Build state
 
-       /// <summary>
-       /// Static state shared by all calls, set at the start of each build and read by AddBlock;
-       /// concurrent builds can overwrite each other's values.
-       /// </summary>
-       private static bool _showImageIndex;
-       private static float _widthZoomRatio;
+        /// <summary>
+        /// Static state shared by all calls, set at the start of each build and read by AddBlock;
+        /// concurrent builds can overwrite each other's values.
+        /// </summary>
+        private static bool _showImageIndex;
+        private static float _widthZoomRatio;
 
         #endregion
-        
-         #region Pagination end
+
+        #region Fonts
         private static string GetFontName()
         {
             return "Noto Sans SC";
@@ -42,9 +42,9 @@ namespace ReportService
         /// </summary>
         public static IReportWordDocument GetGenerateWordDocument(ReportInfo reportInfo)
         {
-             // Reset to 1 so tables keep template widths; only the adapted-page builder sets
-             // another ratio.
-             _widthZoomRatio =1;
+            // Reset to 1 so tables keep template widths; only the adapted-page builder sets
+            // another ratio.
+            _widthZoomRatio = 1;
             // No document is built, and null is returned, when there is no report.
             if (reportInfo == null) return null;
             var wordDocument = new ReportWordDocument();
@@ -134,7 +134,7 @@ namespace ReportService
 
                 var pageNumberElement =
                     reportTemplate.Footer.SelectMany(f => f.Elements)
-                        .FirstOrDefault(e => e is PageNumberElement) as PageNumberElement;
+                        .OfType<PageNumberElement>().FirstOrDefault();
 
                 if (pageNumberElement != null)
                 {
@@ -158,7 +158,6 @@ namespace ReportService
                     wordDocumentSection.PageSetup.FooterDistance = (float) reportInfo.Template.FooterDistance;
                     if (!footerExist)
                     {
-                        // Remove the header content issue when headerdistance is 0
                         // Remove the display of page numbers in the header when there is no footer content
                         wordDocumentSection.HeadersFooters.Footer.ChildEntities.Clear();
                     }
@@ -194,9 +193,9 @@ namespace ReportService
                 _showImageIndex = reportInfo.ElementValues != null && reportInfo.ElementValues
                                      .ContainsKey(ElementTag.AIIndexFlag);
                 reportInfo = reportInfo.Clone();
-				
-				var reportTemplate = reportInfo.Template;
-				     // 计算适配的宽度与表格宽度的比例
+
+                var reportTemplate = reportInfo.Template;
+                // 计算适配的宽度与表格宽度的比例
                 _widthZoomRatio = (float)Math.Round((pageSize.Width - pagePadding.Left - pagePadding.Right) / (reportTemplate.PageSize.Width - reportTemplate.PagePadding.Left - reportTemplate.PagePadding.Right), 3);
 
                 // Determine whether header and footer exist, the default height needs to be reduced in the absence
@@ -271,7 +270,7 @@ namespace ReportService
 
                 var pageNumberElement =
                     reportTemplate.Footer.SelectMany(f => f.Elements)
-                        .FirstOrDefault(e => e is PageNumberElement) as PageNumberElement;
+                        .OfType<PageNumberElement>().FirstOrDefault();
 
                 if (pageNumberElement != null)
                 {
@@ -292,7 +291,6 @@ namespace ReportService
                     wordDocumentSection.PageSetup.FooterDistance = (float)reportInfo.Template.FooterDistance;
                     if (!footerExist)
                     {
-                        // Remove the header content issue when headerdistance is 0
                         // Remove the display of page numbers in the header when there is no footer content
                         wordDocumentSection.HeadersFooters.Footer.ChildEntities.Clear();
                     }
@@ -343,8 +341,7 @@ namespace ReportService
             ReportWordDocument wordDocument)
         {
             // For Paragraph
-            var paragraph = blockElement as Paragraph;
-            if (paragraph != null)
+            if (blockElement is Paragraph paragraph)
             {
                 ParagraphGenerater.Generate(reportInfo, paragraph, textBody);
             }
