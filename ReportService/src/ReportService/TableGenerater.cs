@@ -24,13 +24,13 @@ namespace ReportService
             // With 1 the width is 100%, with 0.5 it is 50%.
             _widthZoomRatio = widthZoomRatio;
 
-            var validDictionary = ((RTGrid) table).Cells
-                .SelectMany(x => ((IReportTemplateBody) x.Value).Blocks)
-                .OfType<RTTable>().ToDictionary(x => x, x => ((Element) x).IsVisibleIn(reportInfo));
+            var validDictionary = table.Cells
+                .SelectMany(x => x.Value.Blocks)
+                .OfType<RTTable>().ToDictionary(x => x, x => x.IsVisibleIn(reportInfo));
 
             //刪除只包含不可見表格的行
-            var mergeCellRow = ((RTGrid)table).Cells.GroupBy(x => x.Key.Row, x => x.Value).OrderByDescending(x => x.Key).ToArray();
-            var parent = ((Alsaren.vCloud.Report.Models.Element)table).GetReportTemplateDocument();
+            var mergeCellRow = table.Cells.GroupBy(x => x.Key.Row, x => x.Value).OrderByDescending(x => x.Key).ToArray();
+            var parent = table.GetReportTemplateDocument();
             var isInHeader = EntityHelper.IsInHeader(wordTextBody);
             foreach (var row in mergeCellRow)
             {
@@ -39,10 +39,10 @@ namespace ReportService
                 // nested RTTable hidden for this report. One paragraph or visible table keeps the
                 // row; a row with no blocks at all is kept too.
                 if (blocks.Length > 0 && blocks.All(x =>
-				{
-					var childTable = x as RTTable;
-					return childTable != null && !validDictionary[childTable];
-				}))
+                {
+                    var childTable = x as RTTable;
+                    return childTable != null && !validDictionary[childTable];
+                }))
                 {
                     var index = row.Key;
                     var documentHeaderHeight = parent.HeaderHeight;
@@ -52,9 +52,9 @@ namespace ReportService
                         // shrinks by the deleted row's height, so the body does not keep space
                         // reserved for a row that no longer exists.
                         parent.HeaderHeight =
-                            documentHeaderHeight - (float)((RTGrid) table).RowDefinitions[index].Height;
+                            documentHeaderHeight - (float)table.RowDefinitions[index].Height;
                     }
-                    ((RTGrid)table).DeleteSelectedRow(index);
+                    table.DeleteSelectedRow(index);
                 }
             }
 
@@ -64,21 +64,21 @@ namespace ReportService
                 // This call is made for its side effects: it regroups fold-occupy tables
                 // throughout the tree and trims parent row heights. The returned map is not used
                 // here. If regrouping leaves the top table with no rows, nothing is written.
-                var dictionary = FindChildRTTable(table, reportInfo, "", 0);
-                if (((RTGrid)table).RowDefinitions?.Count <= 0)
+                FindChildRTTable(table, reportInfo, "", 0);
+                if (table.RowDefinitions?.Count <= 0)
                 {
                     return;
                 }
             }
 
-            if (((RTGrid)table).RowDefinitions.Count > 0 && ((RTGrid)table).ColumnDefinitions.Count > 0)
+            if (table.RowDefinitions.Count > 0 && table.ColumnDefinitions.Count > 0)
             {
                 var wordTable = wordTextBody.AddTable();
 
                 InitializeTable(table, wordTable);
 
                 //是否位於報告的最下層
-                bool isExistsEnd = (object)table == (((Alsaren.vCloud.Report.Models.Element)table).Parent as IReportTemplateBody)?.Blocks?.Last();
+                bool isExistsEnd = (object)table == (table.Parent as IReportTemplateBody)?.Blocks?.Last();
                 if (!isExistsEnd)
                 {
                     // Keeping the table with what follows stops it from being separated from the
@@ -87,14 +87,12 @@ namespace ReportService
                     wordTable.GetStyle().ParagraphFormat.Keep = true;
                 }
 
-                // The nullable AllowBreakAcrossPages is cast straight to bool. It must hold a
-                // value, or the cast throws.
-                wordTable.TableFormat.IsBreakAcrossPages = (bool)table.AllowBreakAcrossPages;
+                wordTable.TableFormat.IsBreakAcrossPages = table.AllowBreakAcrossPages;
                 wordTable.TableFormat.Borders.BorderType = BorderStyle.None;
 
                 SetTableAlignment(table.HorizontalAlignment, wordTable);
 
-                foreach (var cell in ((RTGrid)table).Cells)
+                foreach (var cell in table.Cells)
                 {
                     // The merge runs before the content is filled in, and it also applies
                     // background and borders. Each cell is then filled at its top-left Word cell.
@@ -121,12 +119,12 @@ namespace ReportService
         /// call passes "" and gets an empty map.
         /// </summary>
         private static Dictionary<string,double> FindChildRTTable(RTTable table, ReportInfo reportInfo, string cellId, double colWidth)
-            {
+        {
             var parentTableInfo = new Dictionary<string, double>();
 
-            foreach (var cell in ((RTGrid)table).Cells)
+            foreach (var cell in table.Cells)
             {
-                foreach (var eachBlock in ((IReportTemplateBody)cell.Value).Blocks)
+                foreach (var eachBlock in cell.Value.Blocks)
                 {
                     var childTable = eachBlock as RTTable;
                     if (childTable != null) 
@@ -140,12 +138,12 @@ namespace ReportService
                                 for (var i = 0; i < cell.Key.ColumnSpan; i++)
                                 {
                                     var colIndex = cell.Key.Column + i;
-                                    columnWidth += ((RTGrid) table).ColumnDefinitions[colIndex].Width;
+                                    columnWidth += table.ColumnDefinitions[colIndex].Width;
                                 }
                             }
                             else
                             {
-                                columnWidth = ((RTGrid) table).ColumnDefinitions[cell.Key.Column].Width;
+                                columnWidth = table.ColumnDefinitions[cell.Key.Column].Width;
                             }
 
                             var childTableInfo = FindChildRTTable(childTable, reportInfo, cell.Value.Id, columnWidth);
@@ -174,7 +172,7 @@ namespace ReportService
                 // 12 in row 2 reduce row 2 by 12.
                 foreach (var item in parentTableInfo.Keys)
                 {
-                    var cellInfo = ((RTGrid) table).Cells.FirstOrDefault(c => c.Value.Id == item);
+                    var cellInfo = table.Cells.FirstOrDefault(c => c.Value.Id == item);
                     if (!parentHeightInfo.Keys.Contains(cellInfo.Key.Row))
                         parentHeightInfo.Add(cellInfo.Key.Row, parentTableInfo[item]);
                     else
@@ -191,7 +189,7 @@ namespace ReportService
                         // A zero or negative saving leaves the row height as it is.
                         if (parentHeightInfo[key] > 0)
                         {
-                                ((RTGrid) table).RowDefinitions[key].Height -= parentHeightInfo[key];
+                                table.RowDefinitions[key].Height -= parentHeightInfo[key];
                         }
                     }
                 }
@@ -216,20 +214,20 @@ namespace ReportService
                 //排除沒有child table的table & 排除是table最後一層的表格
                 if (table.IsFoldOccupy)
                 {
-                    if (((RTGrid)table).RowDefinitions.Count > 0 && ((RTGrid)table).ColumnDefinitions.Count > 0)
+                    if (table.RowDefinitions.Count > 0 && table.ColumnDefinitions.Count > 0)
                     {
-                        bool isAvilable = true;
+                        bool isAvailable = true;
                         //判斷colWidth!=0 且 colWidth大於所有column width五個像素以表格寬度有變短為依據
                         if (colWidth > 0)
                         {
-                            // isAvilable becomes false only when the width offered by the parent
+                            // isAvailable becomes false only when the width offered by the parent
                             // exceeds this table's total column width by more than 5. For example,
                             // 200 offered against 190 in columns disables it, while 194 does not.
                             // The flag is passed on as the hide-all-borders switch.
-                            double columnWidthTotal= ((RTGrid)table).ColumnDefinitions.Sum(c => c.Width);
+                            double columnWidthTotal= table.ColumnDefinitions.Sum(c => c.Width);
                             if (colWidth - columnWidthTotal > 5)//colWidth>columnWidthTotal
                             {
-                                isAvilable = false;
+                                isAvailable = false;
                             }
                         }
                         bool isTopTable = true;
@@ -239,8 +237,8 @@ namespace ReportService
                         }
 
                         double lastHeight = 0;
-                        double orginHeight = 0;
-                        foreach (var row in ((RTGrid)table).RowDefinitions)
+                        double originHeight = 0;
+                        foreach (var row in table.RowDefinitions)
                         {
                             if (row.Type == WidthTypeEnum.MinValue)
                             {
@@ -248,18 +246,18 @@ namespace ReportService
                                 // measured against the height the row actually takes. The same
                                 // rule is used for newHeight below, so the two totals compare like
                                 // with like.
-                                orginHeight += row.Height > row.MinHeight ? row.Height : row.MinHeight;
+                                originHeight += row.Height > row.MinHeight ? row.Height : row.MinHeight;
                             }
                             else
                             {
-                                orginHeight += row.Height;
+                                originHeight += row.Height;
                             }
                         }
-                        int colCount = ((RTGrid)table).ColumnDefinitions.Count;
-                        int rowCount = ((RTGrid)table).RowDefinitions.Count;
+                        int colCount = table.ColumnDefinitions.Count;
+                        int rowCount = table.RowDefinitions.Count;
 
                         //  處理table row span中group field欄位值相同行的合併情況
-                        var otherMergeRowIndexs = CaculateCellMergeInfo(table, colCount);
+                        var otherMergeRowIndexs = CalculateCellMergeInfo(table, colCount);
                         var groupFieldList = new List<string>();
                         var groupMaxRows = new Dictionary<int, int>();
                         List<int> existMergeRowIndexs = new List<int>();
@@ -301,8 +299,8 @@ namespace ReportService
                         {
                             if (isFixedGroupField)
                             {
-                                var resetResult = ResetTableGroupRowDefinition(queryNotExistGroupFields, groupFieldList, table, otherMergeCellDictionary, colCount, cellRowInfos, waitCloneICell, isAvilable, isTopTable, isAllFill);
-                                ((RTGrid)table).Cells = resetResult;
+                                var resetResult = ResetTableGroupRowDefinition(queryNotExistGroupFields, groupFieldList, table, otherMergeCellDictionary, colCount, cellRowInfos, waitCloneICell, isAvailable, isTopTable, isAllFill);
+                                table.Cells = resetResult;
                             }
                             else
                             {
@@ -314,19 +312,19 @@ namespace ReportService
                                 // so the table is emptied of cells and rows but keeps its columns.
                                 if (queryNotExistGroupFields.Count == groupFieldList.Count)
                                 {
-                                    ((RTGrid)table).Cells = new Dictionary<CellPostion, ICell>();
-                                    ((RTGrid)table).RowDefinitions = new List<RTRowDefinition>();
+                                    table.Cells = new Dictionary<CellPostion, ICell>();
+                                    table.RowDefinitions = new List<RTRowDefinition>();
                                 }
                                 else
                                 {
 
-                                    var resetResult = ResetTabelCell(isTopTable, otherMergeCellDictionary, waitCloneICell, groupMaxRows, ((RTGrid)table).RowDefinitions.Count, colCount, diffCellCount, newCellCount, existCellDictionary, isAvilable, isAllFill);
-                                    ((RTGrid)table).Cells = resetResult;
+                                    var resetResult = ResetTableCell(isTopTable, otherMergeCellDictionary, waitCloneICell, groupMaxRows, table.RowDefinitions.Count, colCount, diffCellCount, newCellCount, existCellDictionary, isAvailable, isAllFill);
+                                    table.Cells = resetResult;
                                 }
                             }
 
                             double newHeight = 0;
-                            foreach (var c in ((RTGrid)table).RowDefinitions)
+                            foreach (var c in table.RowDefinitions)
                             {
                                 if (c.Type == WidthTypeEnum.MinValue)
                                 {
@@ -340,7 +338,7 @@ namespace ReportService
 
                             // A positive value means the table got shorter. It is reported only
                             // for nested tables, which are the ones with a cellId.
-                            lastHeight = orginHeight - newHeight;
+                            lastHeight = originHeight - newHeight;
                             if (!string.IsNullOrWhiteSpace(cellId))
                             {
                                 result.Add(cellId, lastHeight);
@@ -348,9 +346,9 @@ namespace ReportService
                         }
                         else
                         {
-                            ((RTGrid) table).RowDefinitions = new List<RTRowDefinition>();
-                            ((RTGrid) table).Cells = new Dictionary<CellPostion, ICell>();
-                            ((RTGrid) table).ColumnDefinitions = new List<RTColumnDefinition>();
+                            table.RowDefinitions = new List<RTRowDefinition>();
+                            table.Cells = new Dictionary<CellPostion, ICell>();
+                            table.ColumnDefinitions = new List<RTColumnDefinition>();
                         }
                     }
                 }
@@ -380,7 +378,7 @@ namespace ReportService
             List<string> keepGroupFieldsPhrase = new List<string>();//保留在fixedGroupFields中的字元
             List<string> fixedGroupFieldsPhrase = new List<string>();//需要移動至fixedGroupFields中的字元
             bool canFillAll = true;
-            foreach (var cell in ((RTGrid)table).Cells)//把所有列出來
+            foreach (var cell in table.Cells)//把所有列出來
             {
                 var border = cell.Value.Borders;
                 if (border.Bottom.BorderStyle != RTBorderStyle.None)
@@ -403,9 +401,8 @@ namespace ReportService
                         var isExist = false;
                         foreach (var item in cell.Value.Blocks)
                         {
-                            if (item is Paragraph)
+                            if (item is Paragraph p)
                             {
-                                var p = item as Paragraph;
                                 foreach (var element in p.Elements)
                                 {
                                     // isExist is overwritten for every element, so only the result
@@ -469,11 +466,11 @@ namespace ReportService
         /// Lists every row covered by a cell that has a group field and RowSpan &gt; 1, distinct
         /// and ascending. For example, a span of 3 starting at row 2 gives 2, 3, 4.
         /// </summary>
-        private static List<int> CaculateCellMergeInfo(RTTable table, int columnCount)
+        private static List<int> CalculateCellMergeInfo(RTTable table, int columnCount)
         {
             var mergeRowIndexs = new List<int>();
-            var rowSpaneList = ((RTGrid)table).Cells.Where(c => c.Key.RowSpan > 1);
-            foreach (var rowSpan in rowSpaneList)
+            var rowSpanList = table.Cells.Where(c => c.Key.RowSpan > 1);
+            foreach (var rowSpan in rowSpanList)
             {
                 var groupField = ((RTCell)rowSpan.Value).GroupField;
                 if (!string.IsNullOrEmpty(groupField))
@@ -517,7 +514,7 @@ namespace ReportService
             var otherMergeCellDictionary = new Dictionary<CellPostion, ICell>();
             var existCellDictionary = new Dictionary<CellPostion, ICell>();
             var cellRowInfos = new Dictionary<string, RTRowDefinition>();
-            bool isfixedGroupField = false;
+            bool isFixedGroupField = false;
 
             var groupFieldDictionary = new Dictionary<string, List<int>>();
             ICell waitCloneICell = null;
@@ -526,11 +523,11 @@ namespace ReportService
             {
                 for (int columnIndex = 0; columnIndex < columnCount; columnIndex++)
                 {
-                    var cell = ((RTGrid)table).Cells?.FirstOrDefault(c => c.Key.Row == rowIndex && c.Key.Column == columnIndex) ?? default(KeyValuePair<CellPostion, ICell>);
+                    var cell = table.Cells?.FirstOrDefault(c => c.Key.Row == rowIndex && c.Key.Column == columnIndex) ?? default(KeyValuePair<CellPostion, ICell>);
                     if (cell.Key != null && cell.Key.RowSpan > 0)
                     {
                         // Keyed by cell Id. Dictionary.Add throws if two cells share an Id.
-                        cellRowInfos.Add(cell.Value.Id, ((RTGrid)table).RowDefinitions[rowIndex]);
+                        cellRowInfos.Add(cell.Value.Id, table.RowDefinitions[rowIndex]);
                         var groupField = ((RTCell)cell.Value).GroupField;
                         if (string.IsNullOrWhiteSpace(groupField))
                         {
@@ -597,13 +594,12 @@ namespace ReportService
                     // caller to ResetTableGroupRowDefinition.
                     if (rowIndexList.Distinct().Count() > 1)
                     {
-                        isfixedGroupField = true;
+                        isFixedGroupField = true;
                         break;
                     }
                 }
             }
-            var result = Tuple.Create( existCellDictionary, waitCloneICell, cellRowInfos, otherMergeCellDictionary, isfixedGroupField);
-            return result;
+            return Tuple.Create(existCellDictionary, waitCloneICell, cellRowInfos, otherMergeCellDictionary, isFixedGroupField);
 
         }
 
@@ -625,7 +621,7 @@ namespace ReportService
         /// <param name="isAllFill"></param>
         /// <param name="isHiddenBorder"></param>
         /// <returns></returns>
-        private static Dictionary<CellPostion, ICell> ResetTabelCell(bool isTopTable, Dictionary<CellPostion, ICell> existCellDictionary, ICell waitCloneICell,
+        private static Dictionary<CellPostion, ICell> ResetTableCell(bool isTopTable, Dictionary<CellPostion, ICell> existCellDictionary, ICell waitCloneICell,
             Dictionary<int, int> minRowSpanDic, int tableRowCount, int columnCount, int diffCellCount, int newCellCount,
             Dictionary<CellPostion, ICell> otherMergeCellDictionary, bool isAllFill, bool isHiddenBorder)
         {
@@ -721,8 +717,8 @@ namespace ReportService
                     var cellInfo = otherMergeCellDictionary[cellPostion];
                     ResetCellBorderStyle(cellInfo, cellPostion.Column, rowIndex, tableRowCount, columnCount, cellPostion.RowSpan, cellPostion.ColumnSpan, isAllFill, isTopTable, true, isHiddenBorder);
                     lastRow = cellPostion.Row;
-                    var newPostion = new CellPostion(rowIndex, cellPostion.Column, cellPostion.RowSpan, cellPostion.ColumnSpan);
-                    resultCellDictionary.Add(newPostion, cellInfo);
+                    var newPosition = new CellPostion(rowIndex, cellPostion.Column, cellPostion.RowSpan, cellPostion.ColumnSpan);
+                    resultCellDictionary.Add(newPosition, cellInfo);
                 }
             }
 
@@ -754,7 +750,7 @@ namespace ReportService
             {
                 return new Dictionary<CellPostion, ICell>();
             }
-            var existNotFixedCells = existCells.Where(c => ((RTCell)(object)c.Value).GroupField.ToLower() == groupFieldList[0]).ToList() ?? new List<KeyValuePair<CellPostion, ICell>>();
+            var existNotFixedCells = existCells.Where(c => ((RTCell)c.Value).GroupField.ToLower() == groupFieldList[0]).ToList() ?? new List<KeyValuePair<CellPostion, ICell>>();
 
             var otherMergeCells = existNotFixedCells.Where(c => c.Key.ColumnSpan == 1).ToList() ?? new List<KeyValuePair<CellPostion, ICell>>();
 
@@ -775,7 +771,7 @@ namespace ReportService
                 // order. The table must have at least that many rows.
                 for (var i = 0; i < fixedGroupFields.Count; i++)
                 {
-                    var cell = ((RTGrid)table).RowDefinitions[i];
+                    var cell = table.RowDefinitions[i];
                     rowDefinitions.Add(cell);
                 }
             }
@@ -802,14 +798,14 @@ namespace ReportService
 
             if (rowDefinitions.Count > 0)
             {
-                ((RTGrid)table).RowDefinitions = rowDefinitions;
+                table.RowDefinitions = rowDefinitions;
             }
 
-            //resert ((RTGrid) table).Cells
+            //reset table.Cells
             int otherMergeCount = pivotColumns - (groupFieldList.Count - fixedGroupFields.Count);
-            var deffcellCount = otherMergeCount * groupMaxRows.Count * otherMergeCells.Count;
-            var maxCellCount = deffcellCount + (groupFieldList.Count - fixedGroupFields.Count) * existNotFixedCells.Count + fixedGroupFields.Count;
-            var allRow = ((RTGrid)table).RowDefinitions.Count;//allRow == rowCount
+            var diffCellCount = otherMergeCount * groupMaxRows.Count * otherMergeCells.Count;
+            var maxCellCount = diffCellCount + (groupFieldList.Count - fixedGroupFields.Count) * existNotFixedCells.Count + fixedGroupFields.Count;
+            var allRow = table.RowDefinitions.Count;//allRow == rowCount
 
             var resultCellDictionary = new Dictionary<CellPostion, ICell>();
 
@@ -818,7 +814,7 @@ namespace ReportService
 
             for (var i = 0; i < fixedGroupFields.Count; i++)
             {
-                var existedCell = existCells.FirstOrDefault(c => ((RTCell)(object)c.Value).GroupField.ToLower() == fixedGroupFields[i]);
+                var existedCell = existCells.FirstOrDefault(c => ((RTCell)c.Value).GroupField.ToLower() == fixedGroupFields[i]);
                 resultCellDictionary.Add(existedCell.Key, existedCell.Value);
                 addFixedRowIndex++;
             }
@@ -853,7 +849,7 @@ namespace ReportService
                 {
                     newRowIndex = newColumnIndex;
                     int rowMergeIndex= maxRow;
-                    var cells = existCells.Where(c => ((RTCell)(object)c.Value).GroupField.ToLower() == rangeGroupField[k]).OrderBy(c => c.Key.Row).ThenBy(c => c.Key.Column).ToList();
+                    var cells = existCells.Where(c => ((RTCell)c.Value).GroupField.ToLower() == rangeGroupField[k]).OrderBy(c => c.Key.Row).ThenBy(c => c.Key.Column).ToList();
                     var curKeyRowIndexs = cells.Select(c => c.Key.Row).Distinct().ToList();
                     // Taken before the keys move, so a cell moved onto a later source row is not placed twice.
                     var cellsByRow = cells.ToLookup(c => c.Key.Row);
@@ -865,7 +861,7 @@ namespace ReportService
                         {
                             var tempICell = rowCell.Value;
                             ResetCellBorderStyle(tempICell, newRowIndex, rowMergeIndex, allRow, columnCount, rowCell.Key.RowSpan, rowCell.Key.ColumnSpan, isAllFill, isTopTable, true, isHiddenBorder);
-                            // As in ResetTabelCell, the original keys are moved in place.
+                            // As in ResetTableCell, the original keys are moved in place.
                             rowCell.Key.Row = rowMergeIndex;
                             rowCell.Key.Column = newRowIndex;
                             resultCellDictionary.Add(rowCell.Key, tempICell);
@@ -911,10 +907,10 @@ namespace ReportService
 
             if (maxCellCount > resultCellDictionary.Count)
             {
-                if (deffcellCount > 0)
+                if (diffCellCount > 0)
                 {
                     //Generater word的方式是依據批次來的 所需要的額外的空格必須要是要添加或刪除所在行底下的格式
-                    for (int def = 0; def < deffcellCount; def++)
+                    for (int def = 0; def < diffCellCount; def++)
                     {
                         var tempICell = (waitCloneICell.Clone() as RTCell);
                         tempICell.Borders.Bottom.BorderStyle = RTBorderStyle.Solid;
@@ -1007,11 +1003,11 @@ namespace ReportService
             List<RTRowDefinition> rowDefinitions = new List<RTRowDefinition>();
 
             // Padding rows take the first row's MinHeight. This needs at least one row definition.
-            double minRowHeight = ((RTGrid)table).RowDefinitions[0].MinHeight;
+            double minRowHeight = table.RowDefinitions[0].MinHeight;
 
             // Row definitions are replaced only when regrouping gives fewer rows than the table
             // had.
-            if (rowMergeCount < ((RTGrid)table).RowDefinitions.Count)
+            if (rowMergeCount < table.RowDefinitions.Count)
             {
                 int cellIndex = 0;
                 for (var i = 1; i <= rowMergeCount; i++)
@@ -1080,7 +1076,7 @@ namespace ReportService
 
                 }
 
-                ((RTGrid)table).RowDefinitions = rowDefinitions;
+                table.RowDefinitions = rowDefinitions;
             }
 
             var diffCellCount = newCellCount - rowSpanTable.Count;
@@ -1137,33 +1133,33 @@ namespace ReportService
                         cellInfo.Borders.Bottom.BorderStyle != RTBorderStyle.None ||
                         cellInfo.Borders.Top.BorderStyle != RTBorderStyle.None)
                 {
-                    var borderSTyle = RTBorderStyle.None;
+                    var borderStyle = RTBorderStyle.None;
                     // The style is taken from the first visible side, in the order left, top,
                     // right, bottom.
                     if (cellInfo.Borders.Left.BorderStyle != RTBorderStyle.None)
                     {
-                        borderSTyle = cellInfo.Borders.Left.BorderStyle;
+                        borderStyle = cellInfo.Borders.Left.BorderStyle;
                     }
                     else if (cellInfo.Borders.Top.BorderStyle != RTBorderStyle.None)
                     {
-                        borderSTyle = cellInfo.Borders.Top.BorderStyle;
+                        borderStyle = cellInfo.Borders.Top.BorderStyle;
                     }
                     else if (cellInfo.Borders.Right.BorderStyle != RTBorderStyle.None)
                     {
-                        borderSTyle = cellInfo.Borders.Right.BorderStyle;
+                        borderStyle = cellInfo.Borders.Right.BorderStyle;
                     }
                     else
                     {
-                        borderSTyle = cellInfo.Borders.Bottom.BorderStyle;
+                        borderStyle = cellInfo.Borders.Bottom.BorderStyle;
                     }
 
 
                     if (isTopTable)
                     {
                         // In a top table a visible grid is enforced, so None becomes Solid.
-                        if (borderSTyle == RTBorderStyle.None)//combo major table
+                        if (borderStyle == RTBorderStyle.None)//combo major table
                         {
-                            borderSTyle = RTBorderStyle.Solid;
+                            borderStyle = RTBorderStyle.Solid;
                         }
                     }
 
@@ -1173,7 +1169,7 @@ namespace ReportService
                         {
                             if (isTopTable)
                             {
-                                cellInfo.Borders.Bottom.BorderStyle = borderSTyle;//report table & header table all isfill
+                                cellInfo.Borders.Bottom.BorderStyle = borderStyle;//report table & header table all isfill
                             }
                             else
                             {
@@ -1181,17 +1177,17 @@ namespace ReportService
                             }
                         }
 
-                        cellInfo.Borders.Top.BorderStyle = borderSTyle;
+                        cellInfo.Borders.Top.BorderStyle = borderStyle;
                         if (isTopTable)
                         {
-                            cellInfo.Borders.Left.BorderStyle = borderSTyle;//report table & header table all isfill
+                            cellInfo.Borders.Left.BorderStyle = borderStyle;//report table & header table all isfill
                         }
                         else
                         {
                             cellInfo.Borders.Left.BorderStyle = RTBorderStyle.None;
                         }
 
-                        cellInfo.Borders.Right.BorderStyle = borderSTyle;
+                        cellInfo.Borders.Right.BorderStyle = borderStyle;
                         if (rowIndex == 0)
                         {
                             if (isTopTable)
@@ -1218,15 +1214,15 @@ namespace ReportService
                             }
                         }
 
-                        cellInfo.Borders.Top.BorderStyle = borderSTyle;
-                        cellInfo.Borders.Right.BorderStyle = borderSTyle;
+                        cellInfo.Borders.Top.BorderStyle = borderStyle;
+                        cellInfo.Borders.Right.BorderStyle = borderStyle;
                         if (colIndex + columnSpan == tableColumnCount)
                         {
                             if (isAllFill)
                             {
                                 if (isTopTable)
                                 {
-                                    cellInfo.Borders.Right.BorderStyle = borderSTyle;
+                                    cellInfo.Borders.Right.BorderStyle = borderStyle;
                                 }
                                 else
                                 {
@@ -1235,7 +1231,7 @@ namespace ReportService
                             }
                             else
                             {
-                                cellInfo.Borders.Right.BorderStyle = borderSTyle;
+                                cellInfo.Borders.Right.BorderStyle = borderStyle;
                             }
 
                         }
@@ -1345,15 +1341,15 @@ namespace ReportService
 
             wordTable.TableFormat.Borders.BorderType = BorderStyle.None;
 
-            ((WTextBody)wordTable.Rows[0].Cells[0]).ChildEntities.Clear();
-            ((WTextBody)wordTable.Rows[1].Cells[0]).ChildEntities.Clear();
+            wordTable.Rows[0].Cells[0].ChildEntities.Clear();
+            wordTable.Rows[1].Cells[0].ChildEntities.Clear();
 
             wordTable.Rows[0].Cells[0].CellFormat.Borders.Bottom.LineWidth = (float)line.Thickness;
             // With InvertColor, each channel becomes 255 - value. For example, (255, 0, 0) becomes
             // (0, 255, 255).
             wordTable.Rows[0].Cells[0].CellFormat.Borders.Bottom.Color = line.GetReportTemplateDocument().InvertColor
                 ? Color.FromArgb(255 - line.Stroke.R, 255 - line.Stroke.G, 255 - line.Stroke.B)
-                : Color.FromArgb((int)line.Stroke.R, (int)line.Stroke.G, (int)line.Stroke.B);
+                : Color.FromArgb(line.Stroke.R, line.Stroke.G, line.Stroke.B);
 
             wordTable.Rows[0].Cells[0].Width = (float)line.Width * _widthZoomRatio;
             wordTable.Rows[1].Cells[0].Width = (float)line.Width * _widthZoomRatio;
@@ -1477,9 +1473,9 @@ namespace ReportService
                 row.Height = (float) height;
 
                 foreach (WTableCell cell in row.Cells)
-            {
-                cell.CellFormat.VerticalAlignment = VerticalAlignment.Middle;
-                cell.Width = (float) width;
+                {
+                    cell.CellFormat.VerticalAlignment = VerticalAlignment.Middle;
+                    cell.Width = (float) width;
 
                     if (element.HasImageBorder)
                     {
@@ -1493,18 +1489,18 @@ namespace ReportService
                     }
 
                     cell.ChildEntities.Clear();
-                IWTable table4Img = cell.AddTable();
-                table4Img.TableFormat.Paddings.All = 0; //上下左右填充Padding為零
-                table4Img.RemoveAbsPosition();
-                table4Img.TableFormat.Borders.BorderType = BorderStyle.None;
+                    IWTable table4Img = cell.AddTable();
+                    table4Img.TableFormat.Paddings.All = 0; //上下左右填充Padding為零
+                    table4Img.RemoveAbsPosition();
+                    table4Img.TableFormat.Borders.BorderType = BorderStyle.None;
 
-                //內部的Table靠中 因為閥值欄寬不是很夠
-                table4Img.TableFormat.HorizontalAlignment = RowAlignment.Center;
-                table4Img.ResetCells(1, 1);
-                table4Img.FirstRow.Height = (float) innerHeight;
+                    //內部的Table靠中 因為閥值欄寬不是很夠
+                    table4Img.TableFormat.HorizontalAlignment = RowAlignment.Center;
+                    table4Img.ResetCells(1, 1);
+                    table4Img.FirstRow.Height = (float) innerHeight;
 
-                //修改最後Column的寬度相當於設定內部Cell的寬度
-                table4Img.LastCell.Width = (float) innerWidth;
+                    //修改最後Column的寬度相當於設定內部Cell的寬度
+                    table4Img.LastCell.Width = (float) innerWidth;
 
                     //內部的Cell垂直置中
                     table4Img.LastCell.CellFormat.VerticalAlignment = VerticalAlignment.Middle;
@@ -1661,12 +1657,12 @@ namespace ReportService
                     }
                     else
                     {
-                        var height1 = image.Height;
-                        var width1 = image.Width;
+                        var imageHeight = image.Height;
+                        var imageWidth = image.Width;
 
-                        if (height1 > 0)
+                        if (imageHeight > 0)
                         {
-                            ratio = (float) width1 / (float) height1;
+                            ratio = (float) imageWidth / imageHeight;
                         }
 
                         if (ratio > 0)
@@ -1732,7 +1728,7 @@ namespace ReportService
 
             double cellWidth = 0;  
             double cellHeight = 0;
-            CalcAcutalCellWidth(reportInfo, atlasElement, ref cellWidth, ref cellHeight);
+            CalcActualCellWidth(reportInfo, atlasElement, ref cellWidth, ref cellHeight);
 
             for (int i = 0; i < totalTable; i++)
             {
@@ -1745,8 +1741,8 @@ namespace ReportService
 
                 // Each table receives every image from its own start onwards. AddImageListValues
                 // only places as many as the table has cells.
-                var values1 = values.Value.Skip(i * total).ToArray();
-                AddImageListValues(wordTable, values1, width, height,atlasElement.TransparentBackground);
+                var tableValues = values.Value.Skip(i * total).ToArray();
+                AddImageListValues(wordTable, tableValues, width, height,atlasElement.TransparentBackground);
             }
         }
         /// <summary>
@@ -1788,7 +1784,7 @@ namespace ReportService
         /// after dividing. For example, a 600×800 page with 3 columns and 2 rows gives 199×399
         /// available, which is narrower than 4:3, so the cell is 199×149.25.
         /// </summary>
-        private static void CalcAcutalCellWidth(ReportInfo reportInfo, AtlasElement atlasElement, ref double cellWidth,ref double cellHeight)
+        private static void CalcActualCellWidth(ReportInfo reportInfo, AtlasElement atlasElement, ref double cellWidth,ref double cellHeight)
         {
             int rowNum = atlasElement.Row;
             int columnNum = atlasElement.Column;
@@ -1814,8 +1810,8 @@ namespace ReportService
         /// <summary>
         /// Layouts other than Left, Center and Right leave the table's alignment unchanged.
         /// </summary>
-        private static void  SetTableAlignment(HorizontalLayout horizontalLayout, IWTable wordTable)
-		{
+        private static void SetTableAlignment(HorizontalLayout horizontalLayout, IWTable wordTable)
+        {
             switch (horizontalLayout)
             {
                 case HorizontalLayout.Left:
@@ -1869,7 +1865,7 @@ namespace ReportService
         /// </summary>
         private static void SetTableCell(ReportInfo reportInfo, WTableCell wordCell, ICell cell, Dictionary<RTTable, bool> validDictionary)
         {
-            ((WTextBody)wordCell).ChildEntities.Clear();
+            wordCell.ChildEntities.Clear();
 
             foreach (var block in cell.Blocks)
             {
