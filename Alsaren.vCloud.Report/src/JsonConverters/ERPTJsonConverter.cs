@@ -35,15 +35,15 @@ namespace Alsaren.vCloud.Report.JsonConverters
             switch(typeName)
             {
                 case nameof(ElementType.Paragraph):
-                    var pTemp = new Paragraph(null);
-                    InitializeElement(pTemp, jsonObject);
+                    var paragraph = new Paragraph(null);
+                    InitializeElement(paragraph, jsonObject);
 
                     float lineSpace;
                     // A LineSpace that does not parse leaves the paragraph default as it is. A
                     // missing LineSpace field throws instead.
                     if (float.TryParse(jsonObject["LineSpace"].ToString(), out lineSpace))
                     {
-                        pTemp.LineSpace = lineSpace;
+                        paragraph.LineSpace = lineSpace;
                     }
 
                     JsonSerializerSettings elementSettings = new JsonSerializerSettings
@@ -59,24 +59,24 @@ namespace Alsaren.vCloud.Report.JsonConverters
                     {
                         // Only inline elements can sit in a paragraph. Any other element, and any
                         // null returned for an unknown type, is skipped without an error.
-                        if (inLineElem is IInLineElemnt)
+                        if (inLineElem is IInLineElemnt inlineElement)
                         {
-                            ((IInLineElemnt)inLineElem).Parent = pTemp; //Add Parent
-                            pTemp.AddElement((IInLineElemnt)inLineElem); //Add Elements
+                            inlineElement.Parent = paragraph; //Add Parent
+                            paragraph.AddElement(inlineElement); //Add Elements
                         }
                     }
-                    return pTemp;
+                    return paragraph;
                 case nameof(ElementType.RTTable):
-                    var rttTemp = new RTTable(null);
+                    var table = new RTTable(null);
 
-                    InitializeElement(rttTemp, jsonObject);
+                    InitializeElement(table, jsonObject);
                     //設定column及row
                     var colList = JsonConvert.DeserializeObject<List<RTColumnDefinition>>(jsonObject["ColumnDefinitions"].ToString());
                     var rowList = JsonConvert.DeserializeObject<List<RTRowDefinition>>(jsonObject["RowDefinitions"].ToString());
                     // Columns and rows are set before the cells are read in, so the table layout
                     // already exists when the cells are assigned.
-                    rttTemp.SetColumnDefinitions(colList);
-                    rttTemp.SetRowDefinitions(rowList);
+                    table.SetColumnDefinitions(colList);
+                    table.SetRowDefinitions(rowList);
 
                     var readonlyCellSettings = new JsonSerializerSettings
                     {
@@ -88,7 +88,7 @@ namespace Alsaren.vCloud.Report.JsonConverters
                     // cell gets its Parent set here.
                     foreach (var pair in cellsDict)
                     {
-                        pair.Value.Parent = rttTemp;
+                        pair.Value.Parent = table;
                     }
 
                    
@@ -96,16 +96,16 @@ namespace Alsaren.vCloud.Report.JsonConverters
                     // When a flag is missing the fallback is an empty string, which deserializes
                     // to null, so the default value set by the constructor is kept. Lower-casing
                     // turns a .NET "True" into the JSON literal true.
-                    rttTemp.AutoHide = JsonConvert.DeserializeObject<bool?>(jsonObject["AutoHide"]?.ToString().ToLower() ?? "") ?? rttTemp.AutoHide;
-                    rttTemp.IsAverageColumnWidth = JsonConvert.DeserializeObject<bool?>(jsonObject["IsAverageColumnWidth"]?.ToString().ToLower() ?? "") ?? rttTemp.IsAverageColumnWidth;
-                    rttTemp.AllowBreakAcrossPages = JsonConvert.DeserializeObject<bool?>(jsonObject["AllowBreakAcrossPages"]?.ToString().ToLower() ?? "") ?? rttTemp.AllowBreakAcrossPages;
-                    rttTemp.IsFoldOccupy = JsonConvert.DeserializeObject<bool?>(jsonObject["IsFoldOccupy"]?.ToString().ToLower() ?? "") ?? rttTemp.IsFoldOccupy;
+                    table.AutoHide = JsonConvert.DeserializeObject<bool?>(jsonObject["AutoHide"]?.ToString().ToLower() ?? "") ?? table.AutoHide;
+                    table.IsAverageColumnWidth = JsonConvert.DeserializeObject<bool?>(jsonObject["IsAverageColumnWidth"]?.ToString().ToLower() ?? "") ?? table.IsAverageColumnWidth;
+                    table.AllowBreakAcrossPages = JsonConvert.DeserializeObject<bool?>(jsonObject["AllowBreakAcrossPages"]?.ToString().ToLower() ?? "") ?? table.AllowBreakAcrossPages;
+                    table.IsFoldOccupy = JsonConvert.DeserializeObject<bool?>(jsonObject["IsFoldOccupy"]?.ToString().ToLower() ?? "") ?? table.IsFoldOccupy;
 
                     // Cells are assigned after the flags, and each cell already points back to
                     // this table through its Parent.
-                    rttTemp.Cells = cellsDict;
+                    table.Cells = cellsDict;
 
-                    return rttTemp;
+                    return table;
                 case nameof(ElementType.ImageList):
                     return JsonConvert.DeserializeObject<Models.InputImageList>(jsonObject.ToString(), settings);
                 case nameof(ElementType.AtlasElement):
@@ -211,24 +211,24 @@ namespace Alsaren.vCloud.Report.JsonConverters
         /// </summary>
         private void SetLineWidth(IElement element)
         {
-            if (element is ITextElement tElement)
+            if (element is ITextElement textElement)
             {
                 // A width already stored above zero is kept. Otherwise it is worked out from the
                 // length at 10.5 per unit, so a LineLength of 20 gives 210, and a length of zero
                 // or less leaves the width unchanged.
-                if (tElement.LineWidth <= 0 && tElement.LineLength > 0)
+                if (textElement.LineWidth <= 0 && textElement.LineLength > 0)
                 {
                     // Summary and description fields are capped at 46 units wide. For example a
                     // LineLength of 60 gives 46 * 10.5 = 483, not 630.
-                    if (ElementTag.ReportSummary.Equals(tElement.Tag) || ElementTag.ReportDescription.Equals(tElement.Tag))
+                    if (ElementTag.ReportSummary.Equals(textElement.Tag) || ElementTag.ReportDescription.Equals(textElement.Tag))
                     {
-                        if (tElement.LineLength > 46)
+                        if (textElement.LineLength > 46)
                         {
-                            tElement.LineWidth = 46 * 10.5;
+                            textElement.LineWidth = 46 * 10.5;
                             return;
                         }
                     }
-                    tElement.LineWidth = tElement.LineLength * 10.5;
+                    textElement.LineWidth = textElement.LineLength * 10.5;
                 }
             }
         }
@@ -266,13 +266,13 @@ namespace Alsaren.vCloud.Report.JsonConverters
                     //需做向前相容
                     var id = jsonObject["Id"].ToObject<string>();
                     var name = jsonObject["Name"].ToObject<string>();
-                    var IsDefault = jsonObject["IsDefault"].ToObject<bool>();
+                    var isDefault = jsonObject["IsDefault"].ToObject<bool>();
                     var tagType = Interfaces.ElementTagType.General;
                     if (id == ElementTag.ReportDescription.Id || id == ElementTag.ReportSummary.Id)
                     {
                         tagType = Interfaces.ElementTagType.DiagnosticEntry;
                     }
-                    return new ElementTag(id, name, IsDefault, tagType);
+                    return new ElementTag(id, name, isDefault, tagType);
                 }
                 else
                 {
@@ -348,12 +348,12 @@ namespace Alsaren.vCloud.Report.JsonConverters
                             new ElementValueJsonConverter()
                         }
                         };
-                        var trd = JsonConvert.DeserializeObject<IElementValue>(value, settings);
+                        var elementValue = JsonConvert.DeserializeObject<IElementValue>(value, settings);
                         // A duplicate tag keeps the first value read, and later pairs with the
                         // same tag are dropped.
                         if (!dict.ContainsKey(tag))
                         {
-                            dict.Add(tag, trd);
+                            dict.Add(tag, elementValue);
                         }
                     }
                 }
@@ -406,7 +406,7 @@ namespace Alsaren.vCloud.Report.JsonConverters
                     case ValueType.FileImage:
                         return JsonConvert.DeserializeObject<FileImageValue>(jsonString);
                     case ValueType.StringList:
-                        JsonSerializerSettings settings1 = new JsonSerializerSettings
+                        JsonSerializerSettings stringListSettings = new JsonSerializerSettings
                         {
                             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                             Converters = new List<JsonConverter>
@@ -417,10 +417,10 @@ namespace Alsaren.vCloud.Report.JsonConverters
                         };
                         // List values hold their items under Value. Each item goes back through
                         // this same converter so that its own ValueType decides its type.
-                        var strList = JsonConvert.DeserializeObject<List<TextElementValue>>(jsonValue["Value"].ToString(), settings1);
+                        var strList = JsonConvert.DeserializeObject<List<TextElementValue>>(jsonValue["Value"].ToString(), stringListSettings);
                         return new StringListElementValue(strList);
                     case ValueType.ImageList:
-                        JsonSerializerSettings settings2 = new JsonSerializerSettings
+                        JsonSerializerSettings imageListSettings = new JsonSerializerSettings
                         {
                             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                             Converters = new List<JsonConverter>
@@ -431,12 +431,12 @@ namespace Alsaren.vCloud.Report.JsonConverters
                         };
                         // Each image item is turned into its concrete image type by its own
                         // ValueType field through this converter.
-                        var imageList = JsonConvert.DeserializeObject<IEnumerable<IImageElementValue>>(jsonValue["Value"].ToString(), settings2);
+                        var imageList = JsonConvert.DeserializeObject<IEnumerable<IImageElementValue>>(jsonValue["Value"].ToString(), imageListSettings);
                         return new ImageListElementValue(imageList);
                     case ValueType.CommentString:
                         return JsonConvert.DeserializeObject<CommentTextElementValue>(jsonString);
                     case ValueType.CommentStringList:
-                        JsonSerializerSettings settings3 = new JsonSerializerSettings
+                        JsonSerializerSettings commentListSettings = new JsonSerializerSettings
                         {
                             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
                             Converters = new List<JsonConverter>
@@ -445,8 +445,8 @@ namespace Alsaren.vCloud.Report.JsonConverters
                             new ElementValueJsonConverter()
                         }
                         };
-                        var cmmtStrList = JsonConvert.DeserializeObject<List<CommentTextElementValue>>(jsonValue["Value"].ToString(), settings3);
-                        return new ReportCommentsElementValue(cmmtStrList);
+                        var commentList = JsonConvert.DeserializeObject<List<CommentTextElementValue>>(jsonValue["Value"].ToString(), commentListSettings);
+                        return new ReportCommentsElementValue(commentList);
                     default:
                         break;
                 }
@@ -503,7 +503,7 @@ namespace Alsaren.vCloud.Report.JsonConverters
                         var key = arr[i].ToString();
                         var value = arr[i + 1].ToString();
 
-                        var postion = JsonConvert.DeserializeObject<CellPostion>(key);
+                        var position = JsonConvert.DeserializeObject<CellPostion>(key);
                         JsonSerializerSettings settings = new JsonSerializerSettings
                         {
                             ReferenceLoopHandling = ReferenceLoopHandling.Ignore,
@@ -517,9 +517,9 @@ namespace Alsaren.vCloud.Report.JsonConverters
                         var cell = JsonConvert.DeserializeObject<RTCell>(value, settings);
                         // A repeated position keeps the first cell, and later cells at that
                         // position are dropped.
-                        if (!dict.ContainsKey(postion))
+                        if (!dict.ContainsKey(position))
                         {
-                            dict.Add(postion, cell);
+                            dict.Add(position, cell);
                         }
                     }
                 }

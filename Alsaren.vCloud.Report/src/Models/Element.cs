@@ -173,9 +173,9 @@ namespace Alsaren.vCloud.Report.Models
                 return null;
             }
 
-            if (element.Parent is ReportTemplateDocument)
+            if (element.Parent is ReportTemplateDocument document)
             {
-                return (ReportTemplateDocument)element.Parent;
+                return document;
             }
 
             return GetReportTemplateDocument(element.Parent as IElement);
@@ -298,9 +298,9 @@ namespace Alsaren.vCloud.Report.Models
                     {
                         // If the cell was emptied, the paragraph itself goes back in as the cell's
                         // first block.
-                        if (paragraph.Parent is RTCell && ((RTCell)paragraph.Parent).Blocks.Count == 0)
+                        if (paragraph.Parent is RTCell parentCell && parentCell.Blocks.Count == 0)
                         {
-                            ((RTCell)paragraph.Parent).InsertBlock(paragraph, 0);
+                            parentCell.InsertBlock(paragraph, 0);
                         }
                         else
                         {
