@@ -264,7 +264,7 @@ namespace Alsaren.vCloud.Report.Interfaces
         /// </summary>
         public MeasureTagMatchInfo GetMeasrueMatchInfo(int fetusIndex)
         {
-            string worsheetMode;
+            string worksheetMode;
             string worsheetName;
             string worsheetValueId;
             string calcId;
@@ -275,25 +275,25 @@ namespace Alsaren.vCloud.Report.Interfaces
                 case "Tissue":
                 case "Flow":
                 case "EI":
-                    worsheetMode = "2D";
+                    worksheetMode = "2D";
                     break;
                 case "Tissue3D":
-                    worsheetMode = "3D/4D";
+                    worksheetMode = "3D/4D";
                     break;
                 case "TissueTM":
-                    worsheetMode = "M";
+                    worksheetMode = "M";
                     break;
                 case "Doppler":
-                    worsheetMode = "Doppler";
+                    worksheetMode = "Doppler";
                     break;
                 case "PWVTM":
-                    worsheetMode = "PWV";
+                    worksheetMode = "PWV";
                     break;
                 case "STRAINRATETM":
-                    worsheetMode = "Strain TM";
+                    worksheetMode = "Strain TM";
                     break;
                 default:
-                    worsheetMode = Mode;
+                    worksheetMode = Mode;
                     break;
             }
 
@@ -304,7 +304,7 @@ namespace Alsaren.vCloud.Report.Interfaces
             // is its last '|' segment.
             if (!string.IsNullOrEmpty(calcId))
             {
-                worsheetMode = IsCustomize ? "CustomizeCalculation" : "Calculation";
+                worksheetMode = IsCustomize ? "CustomizeCalculation" : "Calculation";
                 worsheetName = calcId;
                 var split = calcId.Split('|');
                 worsheetValueId = split.Last();
@@ -317,15 +317,15 @@ namespace Alsaren.vCloud.Report.Interfaces
             // with no '*' the value id is null.
             if (!string.IsNullOrEmpty(matchId))
             {
-                worsheetMode = matchId.Split('*').First();
-                var indexOfValueId = worsheetMode.Length + 1;
+                worksheetMode = matchId.Split('*').First();
+                var indexOfValueId = worksheetMode.Length + 1;
                 measureIdStr = indexOfValueId > matchId.Length ? null : matchId.Substring(indexOfValueId).Replace('|', '_');
             }
 
             return new MeasureTagMatchInfo
             {
                 FetusIndex = fetusIndex,
-                WorkshetModeName = worsheetMode,
+                WorkshetModeName = worksheetMode,
                 ValueId = measureIdStr,
                 UnitId = Unit
             };

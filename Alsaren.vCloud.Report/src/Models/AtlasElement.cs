@@ -120,18 +120,18 @@ namespace Alsaren.vCloud.Report.Models
         {
             // A source of any other type is ignored completely, and base is not called, so no
             // change events fire.
-            var element2 = element as AtlasElement;
-            if (element2 != null)
+            var atlasElement = element as AtlasElement;
+            if (atlasElement != null)
             {
-                this.Row = element2.Row;
-                this.Column = element2.Column;
-                this.HasImageBorder = element2.HasImageBorder;
-                this.IsReadOnly = element2.IsReadOnly;
-                this.TransparentBackground = element2.TransparentBackground;
-                this.HasGap = element2.HasGap;
+                this.Row = atlasElement.Row;
+                this.Column = atlasElement.Column;
+                this.HasImageBorder = atlasElement.HasImageBorder;
+                this.IsReadOnly = atlasElement.IsReadOnly;
+                this.TransparentBackground = atlasElement.TransparentBackground;
+                this.HasGap = atlasElement.HasGap;
                 // Own fields are copied before base runs, because base raises the change events.
                 // Listeners then see the new values.
-                base.UpdateElementProperty(element2);
+                base.UpdateElementProperty(atlasElement);
             }
         }
     }

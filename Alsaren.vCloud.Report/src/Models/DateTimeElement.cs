@@ -105,15 +105,15 @@ namespace Alsaren.vCloud.Report.Models
         /// </summary>
         public override void UpdateElementProperty(IElement element)
         {
-            var element2 = element as DateTimeElement;
-            if (element2 != null)
+            var dateTimeElement = element as DateTimeElement;
+            if (dateTimeElement != null)
             {
-                this.IsReadOnly = element2.IsReadOnly;
-                this.DateTimeFormat = element2.DateTimeFormat;
-                this.IsRealTime = element2.IsRealTime;
-                this.ShowEnabled = element2.ShowEnabled;
+                this.IsReadOnly = dateTimeElement.IsReadOnly;
+                this.DateTimeFormat = dateTimeElement.DateTimeFormat;
+                this.IsRealTime = dateTimeElement.IsRealTime;
+                this.ShowEnabled = dateTimeElement.ShowEnabled;
                 // The date fields are set before base raises the change events.
-                base.UpdateElementProperty(element2);
+                base.UpdateElementProperty(dateTimeElement);
             }
         }
     }

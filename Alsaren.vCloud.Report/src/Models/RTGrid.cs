@@ -273,19 +273,19 @@ namespace Alsaren.vCloud.Report.Models
             if (rowCount > 1 && startColumnIndex < endColumnIndex)
             {
                 var colSpan = ((endColumnIndex - startColumnIndex) + 1);
-                var flag = true;
+                var otherRowsShareSpan = true;
                 for (int i = 0; i < rowCount; i++)
                 {
                     if (i < startRowIndex || i > endRowIndex)
                     {
                         if (!_cells.Any(a => (a.Key.Row == i && a.Key.Column == startColumnIndex && a.Key.ColumnSpan == colSpan)))
                         {
-                            flag = false;
+                            otherRowsShareSpan = false;
                             break;
                         }
                     }
                 }
-                if (flag)
+                if (otherRowsShareSpan)
                 {
                     // The number of columns that disappear is one less than colSpan. Cells to
                     // their right shift left by this amount, and the matching cells in other rows
@@ -396,19 +396,19 @@ namespace Alsaren.vCloud.Report.Models
         }
 
         // 在行上方或者下方插入行
-        public void InsertRow(CellPostion postion, bool isRowAbove)
+        public void InsertRow(CellPostion position, bool isRowAbove)
         {
-            var rowIndex = postion.Row;
+            var rowIndex = position.Row;
             // Inserting below a cell uses its full RowSpan. A cell at row 2 with RowSpan 3 puts
             // the new row at index 5, while inserting above puts it at 2.
-            var offsetRowIndex = isRowAbove ? 0 : postion.RowSpan - 1 + 1;
+            var offsetRowIndex = isRowAbove ? 0 : position.RowSpan;
             var newRowIndex = rowIndex + offsetRowIndex;
             _rowDefinitions.Insert(newRowIndex, new RTRowDefinition { Height = MinHeight });
 
             // 移走原来行的元素
             var addedCells = new List<KeyValuePair<CellPostion, ICell>>();
             List<KeyValuePair<CellPostion, ICell>> removedCells = new List<KeyValuePair<CellPostion, ICell>>();
-            List<KeyValuePair<CellPostion, ICell>> orginalBelowCells = new List<KeyValuePair<CellPostion, ICell>>();
+            List<KeyValuePair<CellPostion, ICell>> originalBelowCells = new List<KeyValuePair<CellPostion, ICell>>();
             List<KeyValuePair<CellPostion, ICell>> copyCells = new List<KeyValuePair<CellPostion, ICell>>();
             // Every cell that ends at or after the new row shifts down by one. The exception is a
             // multi-row cell that straddles the new row (copyCells): it is grown by one row
@@ -418,15 +418,15 @@ namespace Alsaren.vCloud.Report.Models
 
             if (isRowAbove)
             {
-                orginalBelowCells = _cells.Where(a => a.Key.Row == rowIndex).ToList();
+                originalBelowCells = _cells.Where(a => a.Key.Row == rowIndex).ToList();
                 copyCells = _cells.Where(c => newRowIndex <= c.Key.Row + c.Key.RowSpan - 1 && newRowIndex >= c.Key.Row && c.Key.RowSpan > 1).ToList();
             }
             else
             {
                 // These are the cells whose last row lies just above the insertion point. Each
                 // gives a column range that gets a new 1-row cell in the new row.
-                orginalBelowCells = _cells.Where(a => (a.Key.Row == (newRowIndex - 1) || (a.Key.Row + a.Key.RowSpan - 1) == (newRowIndex - 1)) && (a.Key.Row + a.Key.RowSpan - 1) < newRowIndex).ToList();
-                foreach (var cell in orginalBelowCells)
+                originalBelowCells = _cells.Where(a => (a.Key.Row == (newRowIndex - 1) || (a.Key.Row + a.Key.RowSpan - 1) == (newRowIndex - 1)) && (a.Key.Row + a.Key.RowSpan - 1) < newRowIndex).ToList();
+                foreach (var cell in originalBelowCells)
                 {
                     // Skip a column range when a spanning cell already extends across the new row
                     // there. That cell covers the new row once it grows, so adding a cell would
@@ -469,7 +469,7 @@ namespace Alsaren.vCloud.Report.Models
                 if (isRowAbove)
                 {
                     newRowSpan = cell.Key.Row == newRowIndex ? 1 : 0;
-                    if ((rowIndex > cell.Key.Row && rowIndex <= cell.Key.Row + cell.Key.RowSpan) && cell.Key.Column != postion.Column)
+                    if ((rowIndex > cell.Key.Row && rowIndex <= cell.Key.Row + cell.Key.RowSpan) && cell.Key.Column != position.Column)
                     {
                         newRowSpanIndex = 1;
                     }
@@ -482,7 +482,7 @@ namespace Alsaren.vCloud.Report.Models
                 else
                 {
                     newRowSpan = cell.Key.Row == newRowIndex ? 1 : 0;
-                    if ((rowIndex + postion.RowSpan) > cell.Key.Row && (rowIndex + postion.RowSpan) <= cell.Key.Row + cell.Key.RowSpan - 1 && cell.Key.Column != postion.Column)
+                    if ((rowIndex + position.RowSpan) > cell.Key.Row && (rowIndex + position.RowSpan) <= cell.Key.Row + cell.Key.RowSpan - 1 && cell.Key.Column != position.Column)
                     {
                         newRowSpanIndex = 1;
                     }
@@ -506,7 +506,7 @@ namespace Alsaren.vCloud.Report.Models
                 aboveCopyCells.AddRange(copyCells);
             }
 
-            foreach (var copyCell in orginalBelowCells)
+            foreach (var copyCell in originalBelowCells)
             {
                 var fromCell = removedCopyCells.Any(a => a.Key == copyCell.Key);
                 if (!fromCell)
@@ -527,8 +527,8 @@ namespace Alsaren.vCloud.Report.Models
             RaiseCellsChanged(addedCells, aboveCopyCells);
             // Selects the cell now sitting where the new row was inserted in the clicked column,
             // if there is one.
-            var index = isRowAbove ? postion.Row : (postion.Row + postion.RowSpan);
-            var firstDefault = Cells.Where(a => a.Key.Row == index && a.Key.Column == postion.Column).FirstOrDefault().Value;
+            var index = isRowAbove ? position.Row : (position.Row + position.RowSpan);
+            var firstDefault = Cells.Where(a => a.Key.Row == index && a.Key.Column == position.Column).FirstOrDefault().Value;
             if (firstDefault != null)
             {
                 var doc = GetReportTemplateDocument();
@@ -616,7 +616,7 @@ namespace Alsaren.vCloud.Report.Models
         }
 
         // 左右插入列
-        public void InsertColumn(CellPostion postion, bool isLeft)
+        public void InsertColumn(CellPostion position, bool isLeft)
         {
             var maxWidth = GetMaxWidth();
             var totalWidth = GetTotalWidth();
@@ -631,10 +631,10 @@ namespace Alsaren.vCloud.Report.Models
                 DivideColWidth(existCols);
             }
 
-            var colIndex = postion.Column;
+            var colIndex = position.Column;
             // Inserting right of a cell uses its full ColumnSpan, so the new column lands just
             // past a merged cell.
-            var offsetColIndex = isLeft ? 0 : postion.ColumnSpan - 1 + 1;
+            var offsetColIndex = isLeft ? 0 : position.ColumnSpan;
             var newColIndex = colIndex + offsetColIndex;
 
             _columnDefinitions.Insert(newColIndex, new RTColumnDefinition { Width = MinWidth });
@@ -644,19 +644,19 @@ namespace Alsaren.vCloud.Report.Models
             var copyCells = new List<KeyValuePair<CellPostion, ICell>>();
             var aboveCopyCells = _cells.Where(c => c.Key.Column >= newColIndex).ToList();
 
-            List<KeyValuePair<CellPostion, ICell>> orginalRightCells = new List<KeyValuePair<CellPostion, ICell>>();
+            List<KeyValuePair<CellPostion, ICell>> originalRightCells = new List<KeyValuePair<CellPostion, ICell>>();
             List<KeyValuePair<CellPostion, ICell>> removedCopyCells = new List<KeyValuePair<CellPostion, ICell>>();
 
             if (isLeft)
             {
-                orginalRightCells = _cells.Where(a => a.Key.Column == colIndex).ToList();
+                originalRightCells = _cells.Where(a => a.Key.Column == colIndex).ToList();
                 copyCells = _cells.Where(c => newColIndex <= c.Key.Column + c.Key.ColumnSpan - 1 && newColIndex >= c.Key.Column && c.Key.ColumnSpan > 1).ToList();
             }
             else
             {
-                orginalRightCells = _cells.Where(a => (a.Key.Column == (newColIndex - 1) || (a.Key.Column + a.Key.ColumnSpan - 1) == (newColIndex - 1)) 
+                originalRightCells = _cells.Where(a => (a.Key.Column == (newColIndex - 1) || (a.Key.Column + a.Key.ColumnSpan - 1) == (newColIndex - 1)) 
                 && (a.Key.Column + a.Key.ColumnSpan - 1) < newColIndex).ToList();
-                foreach (var cell in orginalRightCells)
+                foreach (var cell in originalRightCells)
                 {
                     // Skip a row range when a cell from the left already extends across the new
                     // column there. That cell grows over it.
@@ -699,7 +699,7 @@ namespace Alsaren.vCloud.Report.Models
                 if (isLeft)
                 {
                     newColSpan = cell.Key.Column == newColIndex ? 1 : 0;
-                    if ((colIndex > cell.Key.Column && colIndex < cell.Key.Column + cell.Key.ColumnSpan) && cell.Key.Row != postion.Row)
+                    if ((colIndex > cell.Key.Column && colIndex < cell.Key.Column + cell.Key.ColumnSpan) && cell.Key.Row != position.Row)
                     {
                         newColSpanIndex = 1;
                     }
@@ -711,7 +711,7 @@ namespace Alsaren.vCloud.Report.Models
                 else
                 {
                     newColSpan = cell.Key.Column == newColIndex ? 1 : 0;
-                    if ((colIndex + postion.ColumnSpan) > cell.Key.Column && (colIndex + postion.ColumnSpan) <= cell.Key.Column + cell.Key.ColumnSpan - 1 && cell.Key.Row != postion.Row)
+                    if ((colIndex + position.ColumnSpan) > cell.Key.Column && (colIndex + position.ColumnSpan) <= cell.Key.Column + cell.Key.ColumnSpan - 1 && cell.Key.Row != position.Row)
                     {
                         newColSpanIndex = 1;
                     }
@@ -735,7 +735,7 @@ namespace Alsaren.vCloud.Report.Models
                 aboveCopyCells.AddRange(copyCells);
             }
 
-            foreach (var copyCell in orginalRightCells)
+            foreach (var copyCell in originalRightCells)
             {
                 var fromCell = removedCopyCells.Any(a => a.Key == copyCell.Key);
                 if (!fromCell)
@@ -752,8 +752,8 @@ namespace Alsaren.vCloud.Report.Models
             RaiseCellsChanged(addedCells, aboveCopyCells);
             // The flag is only true while the insertion and its events run.
             IsInsertColumn = false;
-            var index = isLeft ? postion.Column : (postion.Column + postion.ColumnSpan);
-            var firstDefault = Cells.Where(a => a.Key.Row == postion.Row && a.Key.Column == index).FirstOrDefault().Value;
+            var index = isLeft ? position.Column : (position.Column + position.ColumnSpan);
+            var firstDefault = Cells.Where(a => a.Key.Row == position.Row && a.Key.Column == index).FirstOrDefault().Value;
             if (firstDefault != null)
             {
                 var doc = GetReportTemplateDocument();
@@ -883,7 +883,7 @@ namespace Alsaren.vCloud.Report.Models
             // Cells at or below the deleted row are all taken out. The ones below come back one
             // row higher, and spanning cells that crossed the row come back one row shorter.
             var removedCells = _cells.Where(c => c.Key.Row >= rowIndex).ToList();
-            var orginalBelowCells = _cells.Where(c => c.Key.Row > rowIndex).ToList();
+            var originalBelowCells = _cells.Where(c => c.Key.Row > rowIndex).ToList();
             // This includes multi-row cells that start above the row and cover it. They stay in
             // place and lose one row of span.
             var removedBelowCopyCells = _cells.Where(a => a.Key.Row == rowIndex || (a.Key.Row <= rowIndex && rowIndex <= a.Key.Row + a.Key.RowSpan - 1)).Where(a => a.Key.RowSpan > 1).ToList();
@@ -908,10 +908,10 @@ namespace Alsaren.vCloud.Report.Models
                 _cells.Add(newCell.Key, newCell.Value);
             }
 
-            foreach (var orginalBelowCell in orginalBelowCells)
+            foreach (var originalBelowCell in originalBelowCells)
             {
-                var newPos = new CellPostion(orginalBelowCell.Key.Row - 1, orginalBelowCell.Key.Column, orginalBelowCell.Key.RowSpan, orginalBelowCell.Key.ColumnSpan);
-                var newCell = new KeyValuePair<CellPostion, ICell>(newPos, orginalBelowCell.Value);
+                var newPos = new CellPostion(originalBelowCell.Key.Row - 1, originalBelowCell.Key.Column, originalBelowCell.Key.RowSpan, originalBelowCell.Key.ColumnSpan);
+                var newCell = new KeyValuePair<CellPostion, ICell>(newPos, originalBelowCell.Value);
                 newAddedCells.Add(newCell);
                 _cells.Add(newCell.Key, newCell.Value);
             }
@@ -987,7 +987,7 @@ namespace Alsaren.vCloud.Report.Models
             // the right come back one column left, and wide cells covering the column come back
             // one column narrower.
             var removedCells =  _cells.Where(c => c.Key.Column >= colIndex).ToList();
-            var orginalRightCells = _cells.Where(c => c.Key.Column > colIndex).ToList();
+            var originalRightCells = _cells.Where(c => c.Key.Column > colIndex).ToList();
             var rightCopyCells = _cells.Where(a => a.Key.Column == colIndex || (a.Key.Column <= colIndex && colIndex <= a.Key.Column + a.Key.ColumnSpan - 1)).Where(a => a.Key.ColumnSpan > 1).ToList();
 
             foreach (var removeCell in removedCells)
@@ -1001,10 +1001,10 @@ namespace Alsaren.vCloud.Report.Models
                 removedCells.Add(removeCell);
             }
 
-            foreach (var orginalRightCell in orginalRightCells)
+            foreach (var originalRightCell in originalRightCells)
             {
-                var newPos = new CellPostion(orginalRightCell.Key.Row, orginalRightCell.Key.Column - 1, orginalRightCell.Key.RowSpan, orginalRightCell.Key.ColumnSpan);
-                var newCell = new KeyValuePair<CellPostion, ICell>(newPos, orginalRightCell.Value);
+                var newPos = new CellPostion(originalRightCell.Key.Row, originalRightCell.Key.Column - 1, originalRightCell.Key.RowSpan, originalRightCell.Key.ColumnSpan);
+                var newCell = new KeyValuePair<CellPostion, ICell>(newPos, originalRightCell.Value);
                 newAddedCells.Add(newCell);
                 _cells.Add(newCell.Key, newCell.Value);
             }
@@ -1167,11 +1167,11 @@ namespace Alsaren.vCloud.Report.Models
 
                 if (position.Column < _columnDefinitions.Count)
                 {
-                    var copyCells2 = _cells.Where(c => c.Key.Column > position.Column
+                    var rightCopyCells = _cells.Where(c => c.Key.Column > position.Column
                                                        && c.Key.Row <= position.Row
                                                        && (c.Key.Row + c.Key.RowSpan - 1) >= position.Row).ToList();
 
-                    foreach (var cell in copyCells2)
+                    foreach (var cell in rightCopyCells)
                     {
                         _cells.Remove(cell.Key);
                         removedCells.Add(cell);
@@ -1300,11 +1300,11 @@ namespace Alsaren.vCloud.Report.Models
 
                 if (position.Row < _rowDefinitions.Count)
                 {
-                    var copyCells2 = _cells.Where(c => c.Key.Row > position.Row
+                    var belowCopyCells = _cells.Where(c => c.Key.Row > position.Row
                                                        && c.Key.Column <= position.Column
                                                        && (c.Key.Column + c.Key.ColumnSpan - 1) >= position.Column).ToList();
 
-                    foreach (var cell in copyCells2)
+                    foreach (var cell in belowCopyCells)
                     {
                         _cells.Remove(cell.Key);
                         removedCells.Add(cell);

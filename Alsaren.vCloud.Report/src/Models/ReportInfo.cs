@@ -60,8 +60,8 @@ namespace Alsaren.vCloud.Report.Models
         public IEnumerable<FileImageValue> GetAllFileImageValues()
         {
             var imageValues = ElementValues.Values.OfType<FileImageValue>().ToList();
-            var val2 = ElementValues.Values.OfType<ImageListElementValue>().SelectMany(v => v.Value).OfType<FileImageValue>();
-            imageValues.AddRange(val2);
+            var listImageValues = ElementValues.Values.OfType<ImageListElementValue>().SelectMany(v => v.Value).OfType<FileImageValue>();
+            imageValues.AddRange(listImageValues);
             return imageValues;
         }
 

@@ -644,22 +644,22 @@ namespace Alsaren.vCloud.Report.Models
                 // outside the default twenty are added as extra keys.
                 var dictionary = result.CustomizeTranslation[pair.Key] = new Dictionary<string, string>();
 
-                foreach (var pair2 in pair.Value)
+                foreach (var translation in pair.Value)
                 {
-                    dictionary[pair2.Key] = pair2.Value;
+                    dictionary[translation.Key] = translation.Value;
                 }
             }
 
             result.CustomizeComments = new HashSet<string>(this.CustomizeComments);
             result.CustomizeReportComments = new HashSet<string>(this.CustomizeReportComments);
             // Only Formula, Id and Unit are carried over into each copied calculation.
-            var coppyCustiomizeCalculations = this.CustomizeCalculations.Select(x => new CustomizeCalculation()
+            var copiedCustomizeCalculations = this.CustomizeCalculations.Select(x => new CustomizeCalculation()
             {
                 Formula = x.Formula,
                 Id = x.Id,
                 Unit = x.Unit
             });
-            result.CustomizeCalculations = new HashSet<CustomizeCalculation>(coppyCustiomizeCalculations);
+            result.CustomizeCalculations = new HashSet<CustomizeCalculation>(copiedCustomizeCalculations);
 
             // Blocks are re-added through AddBlock, so the clone's indexes are renumbered 0, 1, 2
             // in list order. A block whose Clone is not an IBlockElement is dropped. Parent is set
