@@ -658,8 +658,8 @@ namespace ReportService
                 {
                     wTextRange.CharacterFormat.FontSize = (float)textElement.FontSize;
                     wTextRange.CharacterFormat.TextColor = textElement.GetReportTemplateDocument().InvertColor ?
-                        Color.FromArgb(255 - (int)wTextRange.CharacterFormat.TextColor.R, 255 - (int)wTextRange.CharacterFormat.TextColor.G, 255 - (int)wTextRange.CharacterFormat.TextColor.B) :
-                        Color.FromArgb((int)wTextRange.CharacterFormat.TextColor.R, (int)wTextRange.CharacterFormat.TextColor.G, (int)wTextRange.CharacterFormat.TextColor.B);
+                        Color.FromArgb(255 - wTextRange.CharacterFormat.TextColor.R, 255 - wTextRange.CharacterFormat.TextColor.G, 255 - wTextRange.CharacterFormat.TextColor.B) :
+                        Color.FromArgb(wTextRange.CharacterFormat.TextColor.R, wTextRange.CharacterFormat.TextColor.G, wTextRange.CharacterFormat.TextColor.B);
                 }
 
                 if (selectedItems.Contains(item))
@@ -704,8 +704,8 @@ namespace ReportService
                 {
                     wTextRange.CharacterFormat.FontSize = (float)textElement.FontSize;
                     wTextRange.CharacterFormat.TextColor = textElement.GetReportTemplateDocument().InvertColor ?
-                        Color.FromArgb(255 - (int)wTextRange.CharacterFormat.TextColor.R, 255 - (int)wTextRange.CharacterFormat.TextColor.G, 255 - (int)wTextRange.CharacterFormat.TextColor.B) :
-                        Color.FromArgb((int)wTextRange.CharacterFormat.TextColor.R, (int)wTextRange.CharacterFormat.TextColor.G, (int)wTextRange.CharacterFormat.TextColor.B);
+                        Color.FromArgb(255 - wTextRange.CharacterFormat.TextColor.R, 255 - wTextRange.CharacterFormat.TextColor.G, 255 - wTextRange.CharacterFormat.TextColor.B) :
+                        Color.FromArgb(wTextRange.CharacterFormat.TextColor.R, wTextRange.CharacterFormat.TextColor.G, wTextRange.CharacterFormat.TextColor.B);
                 }
 
                 if (selectedItems.Contains(item))
@@ -737,8 +737,8 @@ namespace ReportService
                 {
                     wTextRange.CharacterFormat.FontSize = (float)textElement.FontSize;
                     wTextRange.CharacterFormat.TextColor = textElement.GetReportTemplateDocument().InvertColor ?
-                        Color.FromArgb(255 - (int)wTextRange.CharacterFormat.TextColor.R, 255 - (int)wTextRange.CharacterFormat.TextColor.G, 255 - (int)wTextRange.CharacterFormat.TextColor.B) :
-                        Color.FromArgb((int)wTextRange.CharacterFormat.TextColor.R, (int)wTextRange.CharacterFormat.TextColor.G, (int)wTextRange.CharacterFormat.TextColor.B);
+                        Color.FromArgb(255 - wTextRange.CharacterFormat.TextColor.R, 255 - wTextRange.CharacterFormat.TextColor.G, 255 - wTextRange.CharacterFormat.TextColor.B) :
+                        Color.FromArgb(wTextRange.CharacterFormat.TextColor.R, wTextRange.CharacterFormat.TextColor.G, wTextRange.CharacterFormat.TextColor.B);
                 }
 
 
@@ -977,9 +977,9 @@ namespace ReportService
             wTextRange.CharacterFormat.FontSize = (float)textElement.FontSize;
             SetFontStyles(wTextRange, textElement);
             // 反向写的话一级*二级等于反向的反向，不能反转两次
-            wTextRange.CharacterFormat.TextColor = ((forceInvertColor ?? textElement.GetReportTemplateDocument().InvertColor)) ?
-                    Color.FromArgb(255 - (int)textElement.FontColor.R, 255 - (int)textElement.FontColor.G, 255 - (int)textElement.FontColor.B) :
-                    Color.FromArgb((int)textElement.FontColor.R, (int)textElement.FontColor.G, (int)textElement.FontColor.B);
+            wTextRange.CharacterFormat.TextColor = (forceInvertColor ?? textElement.GetReportTemplateDocument().InvertColor) ?
+                    Color.FromArgb(255 - textElement.FontColor.R, 255 - textElement.FontColor.G, 255 - textElement.FontColor.B) :
+                    Color.FromArgb(textElement.FontColor.R, textElement.FontColor.G, textElement.FontColor.B);
         }
 
         private static bool ContainsChinese(string str)

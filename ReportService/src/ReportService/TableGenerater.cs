@@ -78,7 +78,7 @@ namespace ReportService
                 InitializeTable(table, wordTable);
 
                 //是否位於報告的最下層
-                bool isExistsEnd = (object)table == (table.Parent as IReportTemplateBody)?.Blocks?.Last();
+                bool isExistsEnd = table == (table.Parent as IReportTemplateBody)?.Blocks?.Last();
                 if (!isExistsEnd)
                 {
                     // Keeping the table with what follows stops it from being separated from the
