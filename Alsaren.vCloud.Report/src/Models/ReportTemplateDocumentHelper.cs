@@ -54,9 +54,7 @@ namespace Alsaren.vCloud.Report.Models
                                    orderby node.Key
                                    select node).ToList();
 
-                // Every cell value is cast to IReportTemplateBody; a cell that does not implement
-                // it throws here.
-                var cellInnerResults = orderedCell.SelectMany(x => ((IReportTemplateBody)x.Value).GetLogicalDescendants<T>());
+                var cellInnerResults = orderedCell.SelectMany(x => x.Value.GetLogicalDescendants<T>());
 
                 return orderedCell.Select(x => x.Value)
                                   .OfType<T>()
