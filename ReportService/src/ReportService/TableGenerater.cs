@@ -1436,15 +1436,15 @@ namespace ReportService
             if (element.HasGap)
             {
                 //圖像間隔
-                table.TableFormat.CellSpacing = 1.5f;
+                table.TableFormat.CellSpacing = InputImageList.ImageListCellSpacing;
                 //圖像大小減去兩倍圖像之間的間距
                 width += 3.0f * (element.Column + 1) / element.Column;
             }
             if (element.HasImageBorder)
             {
                 //減去一倍的圖像左右邊框，上下邊框
-                width += 7;
-                height += 7;
+                width += InputImage.ImageBorderIncreament;
+                height += InputImage.ImageBorderIncreament;
             }
 
             var realWidth = width - actualWidth;
@@ -1481,7 +1481,7 @@ namespace ReportService
                     {
                         cell.CellFormat.Borders.BorderType = BorderStyle.Single;
                         // Borders are 1 wide in InputImage.ImageBorderColor.
-                        cell.CellFormat.Borders.LineWidth = 1f;
+                        cell.CellFormat.Borders.LineWidth = InputImage.ImageBorderThickness;
                         //為圖像添加Border
                         cell.CellFormat.Borders.Color = Color.FromArgb(InputImage.ImageBorderColor.A,
                             InputImage.ImageBorderColor.R, InputImage.ImageBorderColor.G,
@@ -1759,7 +1759,7 @@ namespace ReportService
             if (element.HasGap)
             {
                 //圖像間隔
-                table.TableFormat.CellSpacing = 1.5f; //代表著上下左右的間距量
+                table.TableFormat.CellSpacing = InputImageList.ImageListCellSpacing; //代表著上下左右的間距量
                 //圖像大小減去兩倍圖像之間的間距
                 innerWidth -= 3.0f * (element.Column + 1) / element.Column;
 
@@ -1772,8 +1772,8 @@ namespace ReportService
             if (element.HasImageBorder)
             {
                 //減去一倍的圖像左右邊框，上下邊框
-                innerWidth -= 7;
-                innerHeight -= 7;
+                innerWidth -= InputImage.ImageBorderIncreament;
+                innerHeight -= InputImage.ImageBorderIncreament;
                 height -= 2;
             }
 
