@@ -24,7 +24,7 @@ namespace Alsaren.vCloud.Report.Models
         /// An individual image in the ImageElement has a horizontal distance
         /// of 3 pixels to image's border
         /// </summary>
-		public const int ImageBorderPadding = 3;
+        public const int ImageBorderPadding = 3;
 
         /// <summary>
         /// The total increasement of the width or height of an individual image.
@@ -33,7 +33,7 @@ namespace Alsaren.vCloud.Report.Models
         /// its border.
         /// Therefore the total increasement of an individual image is 7 pixels
         /// </summary>
-		public const int ImageBorderIncreament = ImageBorderThickness + ImageBorderPadding * 2;
+        public const int ImageBorderIncreament = ImageBorderThickness + ImageBorderPadding * 2;
 
         /// <summary>
         /// Comment, read-only, border and background flags are copied by both Clone and
